@@ -1,0 +1,30 @@
+namespace gardenor.lims.adminpanel.Enums;
+
+public enum InsuranceProviderLogActionEnum : byte
+{
+    CreateSuccessfully = 1,
+    DeleteSuccessfully = 2,
+    ActivatedSuccessfully = 3,
+    DeactivatedSuccessfully = 4,
+    AdditionalInfoAdded = 5,
+    AddressChanged = 6,
+    AddressLineChanged = 7,
+    AutoRenewalChanged = 8,
+    CodeChanged = 9,
+    ContractExpireDateChanged = 10,
+    ContractStartDateChanged = 11,
+    MaximumCoverageLimitPatientPerMonthChanged = 12,
+    MaximumCoverageLimitPatientPerYearChanged = 13,
+    MaximumCoverageLimitPerRequestChanged = 14,
+    MaximumRequestLimitPerPatientChanged = 15,
+    MaximumServicesNumberChanged = 16,
+    NameChanged = 17,
+    NotificationSkippedChanged = 18,
+    PaymentTypeChanged = 19,
+    PhoneNumberChanged = 20,
+    PortalLoginAccessChanged = 21,
+    PortalLoginPasswordChanged = 22,
+    PortalLoginUserNameChanged = 23,
+    ProviderCategoryChanged = 24,
+    VisitMinimumPaidPercentMaxChanged = 25,
+}

@@ -1,0 +1,6 @@
+namespace gardenor.lims.adminpanel.Enums;
+
+public enum ObligatorinessEnum : byte
+{
+    None = 0,
+}

@@ -1,0 +1,8 @@
+namespace gardenor.lims.adminpanel.Permissions;
+
+/// <summary>
+/// The module's permission names.
+/// </summary>
+public static class AdminpanelPermissions
+{
+}

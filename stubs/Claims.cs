@@ -1,0 +1,92 @@
+// Stand-in for the ABP packages Volo.Abp.Security and Volo.Abp.Users, which no registry serves:
+// the current principal flows with the async context, and the current user is read from it.
+using System.Security.Claims;
+using System.Security.Principal;
+using Volo.Abp.DependencyInjection;
+using Volo.Abp.Security.Claims;
+
+namespace Volo.Abp.Security.Claims
+{
+    public static class AbpClaimTypes
+    {
+        public static string UserId { get; set; } = ClaimTypes.NameIdentifier;
+        public static string UserName { get; set; } = ClaimTypes.Name;
+        public static string Email { get; set; } = ClaimTypes.Email;
+        public static string Role { get; set; } = ClaimTypes.Role;
+        public static string TenantId { get; set; } = "tenantid";
+    }
+
+    public interface ICurrentPrincipalAccessor
+    {
+        ClaimsPrincipal Principal { get; }
+        IDisposable Change(ClaimsPrincipal principal);
+    }
+
+    public class ThreadCurrentPrincipalAccessor : ICurrentPrincipalAccessor, ISingletonDependency
+    {
+        private readonly AsyncLocal<ClaimsPrincipal> Current = new();
+
+        public ClaimsPrincipal Principal => Current.Value ?? Thread.CurrentPrincipal as ClaimsPrincipal;
+
+        public IDisposable Change(ClaimsPrincipal principal)
+        {
+            var parent = Current.Value;
+            Current.Value = principal;
+            return new DisposeAction(() => Current.Value = parent);
+        }
+    }
+
+    public class AbpClaimsPrincipalContributorContext(ClaimsPrincipal claimsPrincipal, IServiceProvider serviceProvider)
+    {
+        public ClaimsPrincipal ClaimsPrincipal { get; } = claimsPrincipal;
+        public IServiceProvider ServiceProvider { get; } = serviceProvider;
+    }
+
+    public interface IAbpClaimsPrincipalContributor
+    {
+        Task ContributeAsync(AbpClaimsPrincipalContributorContext context);
+    }
+}
+
+namespace System.Security.Principal
+{
+    public static class AbpClaimsIdentityExtensions
+    {
+        public static Guid? FindUserId(this IIdentity identity) => FindGuid(identity, AbpClaimTypes.UserId);
+
+        public static Guid? FindTenantId(this IIdentity identity) => FindGuid(identity, AbpClaimTypes.TenantId);
+
+        public static Guid? FindUserId(this ClaimsPrincipal principal) => FindGuid(principal?.Identity, AbpClaimTypes.UserId);
+
+        private static Guid? FindGuid(IIdentity identity, string claimType)
+        {
+            var value = (identity as ClaimsIdentity)?.FindFirst(claimType)?.Value;
+            return Guid.TryParse(value, out var guid) ? guid : null;
+        }
+    }
+}
+
+namespace Volo.Abp.Users
+{
+    public interface ICurrentUser
+    {
+        bool IsAuthenticated { get; }
+        Guid? Id { get; }
+        string UserName { get; }
+        string Email { get; }
+        Guid? TenantId { get; }
+        string[] Roles { get; }
+    }
+
+    public class CurrentUser(ICurrentPrincipalAccessor principalAccessor) : ICurrentUser, ITransientDependency
+    {
+        public bool IsAuthenticated => Id.HasValue;
+        public Guid? Id => principalAccessor.Principal?.Identity?.FindUserId();
+        public string UserName => Find(AbpClaimTypes.UserName);
+        public string Email => Find(AbpClaimTypes.Email);
+        public Guid? TenantId => principalAccessor.Principal?.Identity?.FindTenantId();
+        public string[] Roles => principalAccessor.Principal?.FindAll(AbpClaimTypes.Role).Select(c => c.Value).Distinct().ToArray() ?? [];
+
+        private string Find(string claimType) => principalAccessor.Principal?.FindFirst(claimType)?.Value;
+    }
+}

@@ -1,0 +1,59 @@
+// Stand-in for the ABP package Volo.Abp.MultiTenancy, which no registry serves: the current tenant
+// flows with the async context and Change sets it for a block.
+using Volo.Abp.DependencyInjection;
+
+namespace Volo.Abp.MultiTenancy;
+
+public interface IMultiTenant
+{
+    Guid? TenantId { get; }
+}
+
+public class AbpMultiTenancyOptions
+{
+    public bool IsEnabled { get; set; }
+}
+
+public interface ICurrentTenant
+{
+    bool IsAvailable { get; }
+    Guid? Id { get; }
+    string Name { get; }
+    IDisposable Change(Guid? id, string name = null);
+}
+
+public class CurrentTenant : ICurrentTenant, ISingletonDependency
+{
+    private readonly AsyncLocal<(Guid? Id, string Name)> Current = new();
+
+    public bool IsAvailable => Id.HasValue;
+    public Guid? Id => Current.Value.Id;
+    public string Name => Current.Value.Name;
+
+    public IDisposable Change(Guid? id, string name = null)
+    {
+        var parent = Current.Value;
+        Current.Value = (id, name);
+        return new DisposeAction(() => Current.Value = parent);
+    }
+}
+
+public class TenantConfiguration
+{
+    public Guid Id { get; set; }
+    public string Name { get; set; }
+
+    public TenantConfiguration() { }
+
+    public TenantConfiguration(Guid id, string name)
+    {
+        Id = id;
+        Name = name;
+    }
+}
+
+public interface ITenantStore
+{
+    Task<TenantConfiguration> FindAsync(string name);
+    Task<TenantConfiguration> FindAsync(Guid id);
+}
