@@ -40,7 +40,8 @@ public abstract class AbpDbContext<TDbContext>(DbContextOptions<TDbContext> opti
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {
         base.OnModelCreating(modelBuilder);
-        foreach (var entityType in modelBuilder.Model.GetEntityTypes().Where(t => !t.IsOwned() && t.BaseType == null).ToList())
+        foreach (var entityType in modelBuilder.Model.GetEntityTypes()
+                     .Where(t => typeof(IEntity).IsAssignableFrom(t.ClrType) && !t.IsOwned() && t.BaseType == null).ToList())
         {
             ConfigureBasePropertiesMethod.MakeGenericMethod(entityType.ClrType).Invoke(this, [modelBuilder]);
         }
@@ -61,20 +62,16 @@ public abstract class AbpDbContext<TDbContext>(DbContextOptions<TDbContext> opti
                         d => JsonSerializer.Deserialize<ExtraPropertyDictionary>(JsonSerializer.Serialize(d, (JsonSerializerOptions)null), (JsonSerializerOptions)null)));
         }
 
-        Expression<Func<TEntity, bool>> filter = null;
-        if (typeof(ISoftDelete).IsAssignableFrom(typeof(TEntity)))
+        var softDelete = typeof(ISoftDelete).IsAssignableFrom(typeof(TEntity));
+        var multiTenant = typeof(IMultiTenant).IsAssignableFrom(typeof(TEntity));
+        Expression<Func<TEntity, bool>> filter = (softDelete, multiTenant) switch
         {
-            filter = e => !IsSoftDeleteFilterEnabled || !EF.Property<bool>(e, nameof(ISoftDelete.IsDeleted));
-        }
-        if (typeof(IMultiTenant).IsAssignableFrom(typeof(TEntity)))
-        {
-            Expression<Func<TEntity, bool>> tenantFilter =
-                e => !IsMultiTenantFilterEnabled || EF.Property<Guid?>(e, nameof(IMultiTenant.TenantId)) == CurrentTenantId;
-            filter = filter == null
-                ? tenantFilter
-                : Expression.Lambda<Func<TEntity, bool>>(Expression.AndAlso(filter.Body,
-                    Expression.Invoke(tenantFilter, filter.Parameters[0])), filter.Parameters);
-        }
+            (true, true) => e => (!IsSoftDeleteFilterEnabled || !EF.Property<bool>(e, nameof(ISoftDelete.IsDeleted)))
+                && (!IsMultiTenantFilterEnabled || EF.Property<Guid?>(e, nameof(IMultiTenant.TenantId)) == CurrentTenantId),
+            (true, false) => e => !IsSoftDeleteFilterEnabled || !EF.Property<bool>(e, nameof(ISoftDelete.IsDeleted)),
+            (false, true) => e => !IsMultiTenantFilterEnabled || EF.Property<Guid?>(e, nameof(IMultiTenant.TenantId)) == CurrentTenantId,
+            _ => null
+        };
         if (filter != null)
         {
             builder.HasQueryFilter(filter);
