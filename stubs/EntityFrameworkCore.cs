@@ -40,12 +40,16 @@ public abstract class AbpDbContext<TDbContext>(DbContextOptions<TDbContext> opti
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {
         base.OnModelCreating(modelBuilder);
-        foreach (var entityType in modelBuilder.Model.GetEntityTypes()
-                     .Where(t => typeof(IEntity).IsAssignableFrom(t.ClrType) && !t.IsOwned() && t.BaseType == null).ToList())
+        foreach (var entityType in DbSetEntityTypes(GetType()))
         {
-            ConfigureBasePropertiesMethod.MakeGenericMethod(entityType.ClrType).Invoke(this, [modelBuilder]);
+            ConfigureBasePropertiesMethod.MakeGenericMethod(entityType).Invoke(this, [modelBuilder]);
         }
     }
+
+    /// <summary>The entity types that a DbContext has a DbSet property of.</summary>
+    public static IEnumerable<Type> DbSetEntityTypes(Type dbContextType) => dbContextType.GetProperties()
+        .Where(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(DbSet<>))
+        .Select(p => p.PropertyType.GenericTypeArguments[0]);
 
     protected void ConfigureBaseProperties<TEntity>(ModelBuilder modelBuilder) where TEntity : class
     {
@@ -336,9 +340,7 @@ public static class AbpEfCoreServiceCollectionExtensions
         }));
         services.TryAddTransient(typeof(IDbContextProvider<>), typeof(DbContextProvider<>));
 
-        foreach (var entityType in typeof(TDbContext).GetProperties()
-                     .Where(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(DbSet<>))
-                     .Select(p => p.PropertyType.GenericTypeArguments[0]))
+        foreach (var entityType in AbpDbContext<TDbContext>.DbSetEntityTypes(typeof(TDbContext)))
         {
             var keyType = entityType.GetInterfaces()
                 .FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEntity<>))?.GenericTypeArguments[0];

@@ -5,7 +5,8 @@ using Volo.Abp.EntityFrameworkCore;
 namespace gardenor.lims.adminpanel.EntityFrameworkCore;
 
 /// <summary>
-/// The module's DbContext: a DbSet for each entity, value objects as owned types.
+/// The module's DbContext: a DbSet for each entity; the IEntityTypeConfiguration classes beside it
+/// map value objects as owned types.
 /// </summary>
 public class adminpanelDbContext(DbContextOptions<adminpanelDbContext> options)
     : AbpDbContext<adminpanelDbContext>(options)
@@ -15,6 +16,7 @@ public class adminpanelDbContext(DbContextOptions<adminpanelDbContext> options)
     protected override void OnModelCreating(ModelBuilder builder)
     {
         base.OnModelCreating(builder);
+        builder.ApplyConfigurationsFromAssembly(typeof(adminpanelDbContext).Assembly);
 
         // Lookup keys (the byte value of an enum member, 0 included) are given, never generated.
         foreach (var entityType in builder.Model.GetEntityTypes()
