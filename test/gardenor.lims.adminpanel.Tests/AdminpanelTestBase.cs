@@ -3,6 +3,7 @@ using gardenor.lims.adminpanel.Data;
 using gardenor.lims.adminpanel.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Volo.Abp;
+using Volo.Abp.EventBus;
 using Volo.Abp.MultiTenancy;
 using Volo.Abp.Security.Claims;
 using Xunit;
@@ -22,7 +23,11 @@ public abstract class AdminpanelTestBase : IAsyncLifetime
 
     public async Task InitializeAsync()
     {
-        Application = await AbpApplicationFactory.CreateAsync<adminpanelEntityFrameworkCoreModule>();
+        Application = await AbpApplicationFactory.CreateAsync<adminpanelEntityFrameworkCoreModule>(options =>
+        {
+            options.Services.AddSingleton<EventRecorder>();
+            options.Services.Configure<AbpEventHandlerOptions>(o => o.Handlers.Add(typeof(EventRecorder)));
+        });
         await Application.InitializeAsync();
         await GetRequiredService<IadminpanelDbSchemaMigrator>().MigrateAsync();
     }
@@ -32,6 +37,9 @@ public abstract class AdminpanelTestBase : IAsyncLifetime
         await Application.ShutdownAsync();
         Application.Dispose();
     }
+
+    /// <summary>The events of type T published so far.</summary>
+    protected List<T> Published<T>() => GetRequiredService<EventRecorder>().Events.OfType<T>().ToList();
 
     protected T GetRequiredService<T>() => Application.ServiceProvider.GetRequiredService<T>();
 
