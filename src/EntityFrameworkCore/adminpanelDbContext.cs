@@ -1,3 +1,7 @@
+using gardenor.lims.adminpanel.Currency;
+using gardenor.lims.adminpanel.PatientLocation;
+using gardenor.lims.adminpanel.Phlebotomist;
+using gardenor.lims.adminpanel.ProviderCategory;
 using gardenor.lims.adminpanel.Specialty;
 using Microsoft.EntityFrameworkCore;
 using Volo.Abp.EntityFrameworkCore;
@@ -12,6 +16,10 @@ public class adminpanelDbContext(DbContextOptions<adminpanelDbContext> options)
     : AbpDbContext<adminpanelDbContext>(options)
 {
     public DbSet<SpecialtyEntity> Specialties { get; set; }
+    public DbSet<CurrencyEntity> Currencies { get; set; }
+    public DbSet<ProviderCategoryEntity> ProviderCategories { get; set; }
+    public DbSet<PatientLocationEntity> PatientLocations { get; set; }
+    public DbSet<PhlebotomistEntity> Phlebotomists { get; set; }
 
     protected override void OnModelCreating(ModelBuilder builder)
     {
