@@ -1,6 +1,5 @@
 using FluentResults;
 using gardenor.lims.adminpanel.Args.AdditionalInfo;
-using gardenor.lims.adminpanel.Constants;
 using gardenor.lims.adminpanel.LocalEventArgs.AdditionalInfo;
 using gardenor.lims.adminpanel.Localization;
 using gardenor.lims.shared;
@@ -181,8 +180,7 @@ public class AdditionalInfoManager : DomainService, IAdditionalInfoManager
             Obligatoriness = updatedEntity.AdditionalInfoType.Obligatoriness,
         }, onUnitOfWorkComplete: true);
 
-        // The logged event name is not the type that was published.
-        Logger.LogDebug("AdditionalInfoValueObjectAddedLocalEto Event Published");
+        Logger.LogDebug("AdditionalInfoUpdatedLocalEto Event Published");
 
         return Result.Ok(updatedEntity);
     }

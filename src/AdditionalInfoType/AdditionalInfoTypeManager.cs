@@ -1,4 +1,5 @@
 using FluentResults;
+using System.Linq.Expressions;
 using gardenor.lims.adminpanel.Args.AdditionalInfoType;
 using Volo.Abp.Domain.Repositories;
 using Volo.Abp.Domain.Services;

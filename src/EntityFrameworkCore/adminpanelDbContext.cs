@@ -1,3 +1,5 @@
+using gardenor.lims.adminpanel.AdditionalInfo;
+using gardenor.lims.adminpanel.AdditionalInfoType;
 using gardenor.lims.adminpanel.Specialty;
 using Microsoft.EntityFrameworkCore;
 using Volo.Abp.EntityFrameworkCore;
@@ -12,6 +14,8 @@ public class adminpanelDbContext(DbContextOptions<adminpanelDbContext> options)
     : AbpDbContext<adminpanelDbContext>(options)
 {
     public DbSet<SpecialtyEntity> Specialties { get; set; }
+    public DbSet<AdditionalInfoTypeEntity> AdditionalInfoTypes { get; set; }
+    public DbSet<AdditionalInfoEntity> AdditionalInfos { get; set; }
 
     protected override void OnModelCreating(ModelBuilder builder)
     {

@@ -1,0 +1,6 @@
+namespace gardenor.lims.adminpanel.Args.AdditionalInfoType;
+
+public class AdditionalInfoTypeCreateFilteredQueryArgs
+{
+    public string EntityType { get; set; }
+}
