@@ -2,6 +2,8 @@ using gardenor.lims.adminpanel.Currency;
 using gardenor.lims.adminpanel.PatientLocation;
 using gardenor.lims.adminpanel.Phlebotomist;
 using gardenor.lims.adminpanel.ProviderCategory;
+using gardenor.lims.adminpanel.AdditionalInfo;
+using gardenor.lims.adminpanel.AdditionalInfoType;
 using gardenor.lims.adminpanel.Specialty;
 using Microsoft.EntityFrameworkCore;
 using Volo.Abp.EntityFrameworkCore;
@@ -20,6 +22,8 @@ public class adminpanelDbContext(DbContextOptions<adminpanelDbContext> options)
     public DbSet<ProviderCategoryEntity> ProviderCategories { get; set; }
     public DbSet<PatientLocationEntity> PatientLocations { get; set; }
     public DbSet<PhlebotomistEntity> Phlebotomists { get; set; }
+    public DbSet<AdditionalInfoTypeEntity> AdditionalInfoTypes { get; set; }
+    public DbSet<AdditionalInfoEntity> AdditionalInfos { get; set; }
 
     protected override void OnModelCreating(ModelBuilder builder)
     {
