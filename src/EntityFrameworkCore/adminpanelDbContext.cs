@@ -1,4 +1,13 @@
+using gardenor.lims.adminpanel.City;
+using gardenor.lims.adminpanel.Country;
+using gardenor.lims.adminpanel.EnumEntity;
+using gardenor.lims.adminpanel.IdentityType;
+using gardenor.lims.adminpanel.Nationality;
+using gardenor.lims.adminpanel.Region;
 using gardenor.lims.adminpanel.Specialty;
+using gardenor.lims.adminpanel.State;
+using gardenor.lims.adminpanel.Tag;
+using gardenor.lims.adminpanel.Title;
 using Microsoft.EntityFrameworkCore;
 using Volo.Abp.EntityFrameworkCore;
 
@@ -12,6 +21,31 @@ public class adminpanelDbContext(DbContextOptions<adminpanelDbContext> options)
     : AbpDbContext<adminpanelDbContext>(options)
 {
     public DbSet<SpecialtyEntity> Specialties { get; set; }
+    public DbSet<CountryEntity> Countries { get; set; }
+    public DbSet<StateEntity> States { get; set; }
+    public DbSet<CityEntity> Cities { get; set; }
+    public DbSet<RegionEntity> Regions { get; set; }
+    public DbSet<NationalityEntity> Nationalities { get; set; }
+    public DbSet<IdentityTypeEntity> IdentityTypes { get; set; }
+    public DbSet<TitleEntity> Titles { get; set; }
+    public DbSet<TagEntity> Tags { get; set; }
+    public DbSet<BloodGroupEnumEntity> BloodGroupEnums { get; set; }
+    public DbSet<CoveragePlanLogActionEnumEntity> CoveragePlanLogActionEnums { get; set; }
+    public DbSet<CoveragePlanMainPriceListTypeEnumEntity> CoveragePlanMainPriceListTypeEnums { get; set; }
+    public DbSet<DateFormatEnumEntity> DateFormatEnums { get; set; }
+    public DbSet<DocumentTypeEnumEntity> DocumentTypeEnums { get; set; }
+    public DbSet<FinancialDisclosureTypeEnumEntity> FinancialDisclosureTypeEnums { get; set; }
+    public DbSet<GenderEnumEntity> GenderEnums { get; set; }
+    public DbSet<InsuranceProviderLogActionEnumEntity> InsuranceProviderLogActionEnums { get; set; }
+    public DbSet<InsuranceStatusEnumEntity> InsuranceStatusEnums { get; set; }
+    public DbSet<LogTypeEnumEntity> LogTypeEnums { get; set; }
+    public DbSet<MainPriceListLogActionEnumEntity> MainPriceListLogActionEnums { get; set; }
+    public DbSet<ObligatorinessEnumEntity> ObligatorinessEnums { get; set; }
+    public DbSet<OrganizationTypeEnumEntity> OrganizationTypeEnums { get; set; }
+    public DbSet<PatientClassEnumEntity> PatientClassEnums { get; set; }
+    public DbSet<PaymentTypeEnumEntity> PaymentTypeEnums { get; set; }
+    public DbSet<PriorityEnumEntity> PriorityEnums { get; set; }
+    public DbSet<ServiceTypeEnumEntity> ServiceTypeEnums { get; set; }
 
     protected override void OnModelCreating(ModelBuilder builder)
     {

@@ -1,3 +1,7 @@
+using gardenor.lims.adminpanel.City;
+using gardenor.lims.adminpanel.EntityFrameworkCore.Repositories;
+using gardenor.lims.adminpanel.Region;
+using gardenor.lims.adminpanel.State;
 using Microsoft.EntityFrameworkCore;
 using Volo.Abp.EntityFrameworkCore;
 using Volo.Abp.Modularity;
@@ -20,6 +24,9 @@ public class adminpanelEntityFrameworkCoreModule : AbpModule
         context.Services.AddAbpDbContext<adminpanelDbContext>(options =>
         {
             options.AddDefaultRepositories(includeAllEntities: true);
+            options.AddRepository<StateEntity, StateRepository>();
+            options.AddRepository<CityEntity, CityRepository>();
+            options.AddRepository<RegionEntity, RegionRepository>();
         });
 
         var databaseName = $"adminpanel-{Guid.NewGuid()}";

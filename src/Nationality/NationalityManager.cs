@@ -2,14 +2,12 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using FluentResults;
-using gardenor.lims.adminpanel.Errors;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
 using gardenor.lims.adminpanel.Localization;
 using Volo.Abp.Domain.Repositories;
 using Volo.Abp.EventBus.Local;
 using gardenor.lims.adminpanel.LocalEventArgs.Nationality;
-using gardenor.lims.adminpanel.Args.Nationality;
 using Volo.Abp.Users;
 using Volo.Abp.Domain.Services;
 
@@ -96,9 +94,9 @@ public class NationalityManager: DomainService
         if (await IsNationalityExists(name))
             return  Result.Fail(Localizer["ErrorCode:Adminpanel:410", "Nationality", $"name '{name}'"]);
         
-        await NationalityRepository.UpdateAsync(entity);
         // A null name keeps the current one; the event below carries the resulting Name.
         entity.Name = name ?? entity.Name;
+        await NationalityRepository.UpdateAsync(entity);
 
         await LocalEventBus.PublishAsync(new NationalityUpdatedLocalEto
         {

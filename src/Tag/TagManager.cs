@@ -1,4 +1,3 @@
-using gardenor.lims.adminpanel.LocalEventArgs.Tag;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -1,0 +1,13 @@
+namespace gardenor.lims.adminpanel.LocalEventArgs.City;
+
+public class CityUpdatedLocalEto
+{
+    public Guid TenantId { get; set; }
+    public Guid CityId { get; set; }
+    public string CityName { get; set; }
+    public Guid StateId { get; set; }
+    public string StateName { get; set; }
+    public Guid CountryId { get; set; }
+    public string CountryName { get; set; }
+    public CustomCurrentUser CurrentUser { get; set; }
+}
