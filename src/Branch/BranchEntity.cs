@@ -64,7 +64,7 @@ public class BranchEntity : FullAuditedAggregateRoot<Guid>, IMultiTenant, IHasEx
             Longitude = args.Longitude,
             ActiveStatus = args.ActiveStatus,
             LinkToAllPricePlans = args.LinkToAllPricePlans,
-            Region = BranchRegionValueObject.Create(args.RegionId, args.RegionName, args.CityName, args.StateName, args.CountryName),
+            Region = BranchRegionValueObject.Create(args.RegionId, args.RegionName, args.StateName, args.CityName, args.CountryName),
         };
         result.AddOrUpdatePricePlan(args.InsuranceProviderId, args.InsuranceProviderName, args.CoveragePlanName, args.CoveragePlanId);
         return result;

@@ -7,8 +7,6 @@ using gardenor.lims.adminpanel.Branch.TestingUnit;
 using gardenor.lims.adminpanel.Enums;
 using gardenor.lims.adminpanel.LocalEventArgs.Branch;
 using gardenor.lims.adminpanel.Localization;
-using gardenor.lims.adminpanel.Repositories.Branch;
-using gardenor.lims.adminpanel.ValueObject;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
 using System.Linq.Expressions;
@@ -202,11 +200,11 @@ namespace gardenor.lims.adminpanel.Branch
             // failed result.
             var branch = (await GetAsync(branchId)).ValueOrDefault;
             var testingUnit = BranchTestingUnitEntity.Create(branchId, testingUnitName);
-            // The users are bound to testingUnit.Id right after Create, so they take whatever Id
-            // the entity holds before it is saved.
+            branch.AddBranchTestingUnit(testingUnit);
+            // The unit is saved first, so that its users are bound to the Id it gets.
+            await BranchRepository.UpdateAsync(branch);
             var testingUnitUserValueObjects = testingUnitUser == null ? Enumerable.Empty<BranchTestingUnitUserValueObject>().ToList() : testingUnitUser.Select(x => BranchTestingUnitUserValueObject.Create(testingUnit.Id,x.Key,x.Value)).ToList();
             testingUnit.AddEditTestingUnitUserList(testingUnitUserValueObjects);
-            branch.AddBranchTestingUnit(testingUnit);
 
             return Result.Ok(await BranchRepository.UpdateAsync(branch));
 

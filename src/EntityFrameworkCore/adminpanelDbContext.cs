@@ -14,6 +14,11 @@ using gardenor.lims.adminpanel.Specialty;
 using gardenor.lims.adminpanel.State;
 using gardenor.lims.adminpanel.Tag;
 using gardenor.lims.adminpanel.Title;
+using gardenor.lims.adminpanel.Announcement;
+using gardenor.lims.adminpanel.Branch;
+using gardenor.lims.adminpanel.Organization;
+using gardenor.lims.adminpanel.ReferringFacility;
+using gardenor.lims.adminpanel.RefundReason;
 using Microsoft.EntityFrameworkCore;
 using Volo.Abp.EntityFrameworkCore;
 
@@ -41,6 +46,11 @@ public class adminpanelDbContext(DbContextOptions<adminpanelDbContext> options)
     public DbSet<IdentityTypeEntity> IdentityTypes { get; set; }
     public DbSet<TitleEntity> Titles { get; set; }
     public DbSet<TagEntity> Tags { get; set; }
+    public DbSet<BranchEntity> Branches { get; set; }
+    public DbSet<OrganizationEntity> Organizations { get; set; }
+    public DbSet<ReferringFacilityEntity> ReferringFacilities { get; set; }
+    public DbSet<AnnouncementEntity> Announcements { get; set; }
+    public DbSet<RefundReasonEntity> RefundReasons { get; set; }
     public DbSet<BloodGroupEnumEntity> BloodGroupEnums { get; set; }
     public DbSet<CoveragePlanLogActionEnumEntity> CoveragePlanLogActionEnums { get; set; }
     public DbSet<CoveragePlanMainPriceListTypeEnumEntity> CoveragePlanMainPriceListTypeEnums { get; set; }

@@ -1,5 +1,8 @@
+using gardenor.lims.adminpanel.Branch;
 using gardenor.lims.adminpanel.City;
 using gardenor.lims.adminpanel.EntityFrameworkCore.Repositories;
+using gardenor.lims.adminpanel.Organization;
+using gardenor.lims.adminpanel.ReferringFacility;
 using gardenor.lims.adminpanel.Region;
 using gardenor.lims.adminpanel.State;
 using Microsoft.EntityFrameworkCore;
@@ -27,6 +30,9 @@ public class adminpanelEntityFrameworkCoreModule : AbpModule
             options.AddRepository<StateEntity, StateRepository>();
             options.AddRepository<CityEntity, CityRepository>();
             options.AddRepository<RegionEntity, RegionRepository>();
+            options.AddRepository<BranchEntity, BranchRepository>();
+            options.AddRepository<OrganizationEntity, OrganizationRepository>();
+            options.AddRepository<ReferringFacilityEntity, ReferringFacilityRepository>();
         });
 
         var databaseName = $"adminpanel-{Guid.NewGuid()}";

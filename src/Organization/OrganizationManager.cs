@@ -36,7 +36,7 @@ public class OrganizationManager : DomainService, IOrganizationManager, ITransie
     {
         var filteredQuery = await GetQueryableAsync();
         if (!args.Name.IsNullOrWhiteSpace())
-            filteredQuery = filteredQuery.Where(x => x.Name.ToLower().Contains(args.Name));
+            filteredQuery = filteredQuery.Where(x => x.Name.ToLower().Contains(args.Name.ToLower()));
 
         if (!args.Type.IsNullOrWhiteSpace())
             filteredQuery = filteredQuery.Where(x => x.Type == args.Type);
@@ -44,7 +44,7 @@ public class OrganizationManager : DomainService, IOrganizationManager, ITransie
         if (!args.PhoneNumber.IsNullOrWhiteSpace())
             filteredQuery = filteredQuery.Where(x => x.PhoneNumber == args.PhoneNumber);
 
-        return filteredQuery;
+        return Result.Ok(filteredQuery);
     }
 
     public async Task<IQueryable<OrganizationEntity>> GetQueryableAsync()
@@ -91,8 +91,8 @@ public class OrganizationManager : DomainService, IOrganizationManager, ITransie
         if (!await OrganizationRepository.AnyAsync(x => x.Id == id))
         {
             throw new BusinessException(
-                Localizer["ErrorCode:Adminpanel:414", "Organization", id],
-                "ErrorCode:Adminpanel:414",
+                message: Localizer["ErrorCode:Adminpanel:414", "Organization", id],
+                code: "ErrorCode:Adminpanel:414",
                 logLevel: Microsoft.Extensions.Logging.LogLevel.Warning);
         }
         await OrganizationRepository.DeleteAsync(id);
