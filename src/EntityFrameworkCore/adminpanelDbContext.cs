@@ -8,8 +8,11 @@ using gardenor.lims.adminpanel.City;
 using gardenor.lims.adminpanel.Country;
 using gardenor.lims.adminpanel.EnumEntity;
 using gardenor.lims.adminpanel.IdentityType;
+using gardenor.lims.adminpanel.MainPriceList;
+using gardenor.lims.adminpanel.MainPriceListService;
 using gardenor.lims.adminpanel.Nationality;
 using gardenor.lims.adminpanel.Region;
+using gardenor.lims.adminpanel.Service;
 using gardenor.lims.adminpanel.Specialty;
 using gardenor.lims.adminpanel.State;
 using gardenor.lims.adminpanel.Tag;
@@ -41,6 +44,9 @@ public class adminpanelDbContext(DbContextOptions<adminpanelDbContext> options)
     public DbSet<IdentityTypeEntity> IdentityTypes { get; set; }
     public DbSet<TitleEntity> Titles { get; set; }
     public DbSet<TagEntity> Tags { get; set; }
+    public DbSet<ServiceEntity> Services { get; set; }
+    public DbSet<MainPriceListEntity> MainPriceLists { get; set; }
+    public DbSet<MainPriceListServiceEntity> MainPriceListServices { get; set; }
     public DbSet<BloodGroupEnumEntity> BloodGroupEnums { get; set; }
     public DbSet<CoveragePlanLogActionEnumEntity> CoveragePlanLogActionEnums { get; set; }
     public DbSet<CoveragePlanMainPriceListTypeEnumEntity> CoveragePlanMainPriceListTypeEnums { get; set; }

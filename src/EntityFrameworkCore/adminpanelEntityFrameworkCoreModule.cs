@@ -1,6 +1,8 @@
 using gardenor.lims.adminpanel.City;
 using gardenor.lims.adminpanel.EntityFrameworkCore.Repositories;
+using gardenor.lims.adminpanel.MainPriceListService;
 using gardenor.lims.adminpanel.Region;
+using gardenor.lims.adminpanel.Service;
 using gardenor.lims.adminpanel.State;
 using Microsoft.EntityFrameworkCore;
 using Volo.Abp.EntityFrameworkCore;
@@ -27,6 +29,8 @@ public class adminpanelEntityFrameworkCoreModule : AbpModule
             options.AddRepository<StateEntity, StateRepository>();
             options.AddRepository<CityEntity, CityRepository>();
             options.AddRepository<RegionEntity, RegionRepository>();
+            options.AddRepository<ServiceEntity, ServiceServiceRepository>();
+            options.AddRepository<MainPriceListServiceEntity, MainPriceListServiceRepository>();
         });
 
         var databaseName = $"adminpanel-{Guid.NewGuid()}";

@@ -58,7 +58,8 @@ namespace gardenor.lims.adminpanel.MainPriceList
                 CreatorId = args.CreatorId,
                 CreatorName = args.CreatorName,
                 CreationTime = args.CreationTime,
-                ActionDescription=args.ActionDescription
+                ActionDescription=args.ActionDescription,
+                LogType = args.LogType
             };
             return valueObject;
         }

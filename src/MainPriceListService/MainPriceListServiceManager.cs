@@ -4,9 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using FluentResults;
 using gardenor.lims.EntityExtensions;
-using gardenor.lims.adminpanel.Args.Code;
 using gardenor.lims.adminpanel.Args.MainPriceListService;
-using gardenor.lims.adminpanel.Helpers.SortingBuilder;
 using gardenor.lims.adminpanel.Localization;
 using gardenor.lims.adminpanel.LocalEventArgs.MainPriceListService;
 using gardenor.lims.adminpanel.Enums;
@@ -204,11 +202,11 @@ public class MainPriceListServiceManager : DomainService, IMainPriceListServiceM
     {
         var entities = (await MainPriceListServiceRepository.GetQueryableAsync())
             .AsNoTracking()
-            .Where(x => x.Service.Id == serviceId);
+            .Where(x => x.Service.Id == serviceId)
+            .ToList();
 
-        // The query stays deferred, so Any, First and ToList each run as separate database
-        // queries, and all of them must run before the repository delete below or they would find
-        // no rows.
+        // The rows are read into a list before the repository delete below, which would leave a
+        // query finding no rows.
         if (entities.Any())
         {
             MainPriceListServiceValueObject service = entities.Select(x => x.Service).First();

@@ -37,6 +37,14 @@ public class ServiceEntity : FullAuditedAggregateRoot<Guid>, IMultiTenant, IHasE
     private readonly List<ServiceChildServiceValueObject> childServices = [];
     public IReadOnlyCollection<ServiceChildServiceValueObject> ChildService => childServices;
 
+    //Categories, GL accounts and lab sections
+    private readonly List<ServiceCategoryValueObject> categories = [];
+    public IReadOnlyCollection<ServiceCategoryValueObject> Categories => categories;
+    private readonly List<ServiceGLAccountValueObject> glAccounts = [];
+    public IReadOnlyCollection<ServiceGLAccountValueObject> GLAccounts => glAccounts;
+    private readonly List<ServiceLabSectionValueObject> labSections = [];
+    public IReadOnlyCollection<ServiceLabSectionValueObject> LabSections => labSections;
+
     private ServiceEntity(Guid id) : base(id)
     {
     }

@@ -1,5 +1,6 @@
 using FluentResults;
 using gardenor.lims.adminpanel.Args.Service;
+using gardenor.lims.EntityExtensions;
 using gardenor.lims.adminpanel.Localization;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Localization;

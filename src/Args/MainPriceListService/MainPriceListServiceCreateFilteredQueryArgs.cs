@@ -1,0 +1,6 @@
+namespace gardenor.lims.adminpanel.Args.MainPriceListService;
+
+public class MainPriceListServiceCreateFilteredQueryArgs
+{
+    public Guid MainPriceListId { get; set; }
+}

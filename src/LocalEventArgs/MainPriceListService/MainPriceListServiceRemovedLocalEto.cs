@@ -1,0 +1,9 @@
+namespace gardenor.lims.adminpanel.LocalEventArgs.MainPriceListService;
+
+public class MainPriceListServiceRemovedLocalEto
+{
+    public Guid TenantId { get; set; }
+    public Guid MainPriceListId { get; set; }
+    public Guid ServiceId { get; set; }
+    public CustomCurrentUser CurrentUser { get; set; }
+}
