@@ -3,7 +3,9 @@ using gardenor.lims.adminpanel.City;
 using gardenor.lims.adminpanel.EntityFrameworkCore.Repositories;
 using gardenor.lims.adminpanel.Organization;
 using gardenor.lims.adminpanel.ReferringFacility;
+using gardenor.lims.adminpanel.MainPriceListService;
 using gardenor.lims.adminpanel.Region;
+using gardenor.lims.adminpanel.Service;
 using gardenor.lims.adminpanel.State;
 using Microsoft.EntityFrameworkCore;
 using Volo.Abp.EntityFrameworkCore;
@@ -33,6 +35,8 @@ public class adminpanelEntityFrameworkCoreModule : AbpModule
             options.AddRepository<BranchEntity, BranchRepository>();
             options.AddRepository<OrganizationEntity, OrganizationRepository>();
             options.AddRepository<ReferringFacilityEntity, ReferringFacilityRepository>();
+            options.AddRepository<ServiceEntity, ServiceServiceRepository>();
+            options.AddRepository<MainPriceListServiceEntity, MainPriceListServiceRepository>();
         });
 
         var databaseName = $"adminpanel-{Guid.NewGuid()}";
