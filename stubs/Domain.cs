@@ -46,7 +46,7 @@ namespace Volo.Abp.Domain.Repositories
             where T : class, IEntity
             => predicate == null ? (await repository.GetQueryableAsync()).Count() : (await repository.GetQueryableAsync()).Count(predicate);
 
-        public static async Task<T> FirstOrDefaultAsync<T>(this IRepository<T> repository, Expression<Func<T, bool>> predicate = null)
+        public static async Task<T> FirstOrDefaultAsync<T>(this IRepository<T> repository, Expression<Func<T, bool>> predicate = null, CancellationToken cancellationToken = default)
             where T : class, IEntity
             => predicate == null ? (await repository.GetQueryableAsync()).FirstOrDefault() : (await repository.GetQueryableAsync()).FirstOrDefault(predicate);
     }

@@ -19,6 +19,9 @@ using gardenor.lims.adminpanel.Branch;
 using gardenor.lims.adminpanel.Organization;
 using gardenor.lims.adminpanel.ReferringFacility;
 using gardenor.lims.adminpanel.RefundReason;
+using gardenor.lims.adminpanel.GlabUser;
+using gardenor.lims.adminpanel.Doctor;
+using gardenor.lims.adminpanel.Patient;
 using Microsoft.EntityFrameworkCore;
 using Volo.Abp.EntityFrameworkCore;
 
@@ -51,6 +54,9 @@ public class adminpanelDbContext(DbContextOptions<adminpanelDbContext> options)
     public DbSet<ReferringFacilityEntity> ReferringFacilities { get; set; }
     public DbSet<AnnouncementEntity> Announcements { get; set; }
     public DbSet<RefundReasonEntity> RefundReasons { get; set; }
+    public DbSet<GlabUserEntity> GlabUsers { get; set; }
+    public DbSet<DoctorEntity> Doctors { get; set; }
+    public DbSet<PatientEntity> Patients { get; set; }
     public DbSet<BloodGroupEnumEntity> BloodGroupEnums { get; set; }
     public DbSet<CoveragePlanLogActionEnumEntity> CoveragePlanLogActionEnums { get; set; }
     public DbSet<CoveragePlanMainPriceListTypeEnumEntity> CoveragePlanMainPriceListTypeEnums { get; set; }

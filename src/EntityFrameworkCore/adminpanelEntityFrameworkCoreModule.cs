@@ -1,7 +1,10 @@
 using gardenor.lims.adminpanel.Branch;
 using gardenor.lims.adminpanel.City;
+using gardenor.lims.adminpanel.Doctor;
 using gardenor.lims.adminpanel.EntityFrameworkCore.Repositories;
+using gardenor.lims.adminpanel.GlabUser;
 using gardenor.lims.adminpanel.Organization;
+using gardenor.lims.adminpanel.Patient;
 using gardenor.lims.adminpanel.ReferringFacility;
 using gardenor.lims.adminpanel.Region;
 using gardenor.lims.adminpanel.State;
@@ -33,6 +36,9 @@ public class adminpanelEntityFrameworkCoreModule : AbpModule
             options.AddRepository<BranchEntity, BranchRepository>();
             options.AddRepository<OrganizationEntity, OrganizationRepository>();
             options.AddRepository<ReferringFacilityEntity, ReferringFacilityRepository>();
+            options.AddRepository<GlabUserEntity, GlabUserRepository>();
+            options.AddRepository<DoctorEntity, DoctorRepository>();
+            options.AddRepository<PatientEntity, PatientRepository>();
         });
 
         var databaseName = $"adminpanel-{Guid.NewGuid()}";

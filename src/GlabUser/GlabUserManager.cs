@@ -7,8 +7,6 @@ using Volo.Abp.Domain.Services;
 using Volo.Abp.EventBus.Local;
 using FluentResults;
 using gardenor.lims.adminpanel.Localization;
-using gardenor.lims.adminpanel.Facility;
-using gardenor.lims.adminpanel.Validation;
 using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
 using gardenor.lims.adminpanel.Args.GlabUserArgs;
@@ -49,7 +47,7 @@ namespace gardenor.lims.adminpanel.GlabUser
         {
             var queryable = await GlabUserRepository.GetQueryableAsync();
 
-            return queryable;
+            return Result.Ok(queryable);
         }
 
 

@@ -11,6 +11,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Volo.Abp;
+using Volo.Abp.Domain.Repositories;
 using Volo.Abp.Domain.Services;
 using Volo.Abp.EventBus.Distributed;
 using Volo.Abp.Users;
@@ -63,6 +64,11 @@ namespace gardenor.lims.adminpanel.Patient
             PatientEntity entity = await PatientRepository.GetAsync(x => x.Id == id);
 
             return Result.Ok(entity);
+        }
+
+        public async Task<Result<IQueryable<PatientEntity>>> CreateFilteredQuery(PatientCreateFilteredQueryArgs args)
+        {
+            return Result.Ok(await PatientRepository.GetQueryableAsync());
         }
 
         public async Task<IQueryable<PatientEntity>> GetQueryableAsync()

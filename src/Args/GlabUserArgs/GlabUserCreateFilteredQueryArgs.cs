@@ -1,0 +1,5 @@
+namespace gardenor.lims.adminpanel.Args.GlabUserArgs;
+
+public class GlabUserCreateFilteredQueryArgs
+{
+}

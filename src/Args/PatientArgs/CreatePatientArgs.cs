@@ -1,0 +1,7 @@
+namespace gardenor.lims.adminpanel.Args.PatientArgs;
+
+public class CreatePatientArgs : UpdatePatientArgs
+{
+    public Guid Id { get; set; }
+    public Guid? UserId { get; set; }
+}

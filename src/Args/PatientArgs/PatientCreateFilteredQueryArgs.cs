@@ -1,0 +1,5 @@
+namespace gardenor.lims.adminpanel.Args.PatientArgs;
+
+public class PatientCreateFilteredQueryArgs
+{
+}
