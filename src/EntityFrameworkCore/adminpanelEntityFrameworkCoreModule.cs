@@ -1,7 +1,10 @@
 using gardenor.lims.adminpanel.Branch;
 using gardenor.lims.adminpanel.City;
+using gardenor.lims.adminpanel.Doctor;
 using gardenor.lims.adminpanel.EntityFrameworkCore.Repositories;
+using gardenor.lims.adminpanel.GlabUser;
 using gardenor.lims.adminpanel.Organization;
+using gardenor.lims.adminpanel.Patient;
 using gardenor.lims.adminpanel.ReferringFacility;
 using gardenor.lims.adminpanel.MainPriceListService;
 using gardenor.lims.adminpanel.Region;
@@ -37,6 +40,9 @@ public class adminpanelEntityFrameworkCoreModule : AbpModule
             options.AddRepository<ReferringFacilityEntity, ReferringFacilityRepository>();
             options.AddRepository<ServiceEntity, ServiceServiceRepository>();
             options.AddRepository<MainPriceListServiceEntity, MainPriceListServiceRepository>();
+            options.AddRepository<GlabUserEntity, GlabUserRepository>();
+            options.AddRepository<DoctorEntity, DoctorRepository>();
+            options.AddRepository<PatientEntity, PatientRepository>();
         });
 
         var databaseName = $"adminpanel-{Guid.NewGuid()}";
