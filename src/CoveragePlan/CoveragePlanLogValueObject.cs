@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using Volo.Abp.Domain.Entities;
 using Volo.Abp.Domain.Values;
-using Volo.Abp.Uow;
 
 namespace gardenor.lims.adminpanel.CoveragePlan
 {

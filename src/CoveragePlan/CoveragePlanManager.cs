@@ -8,7 +8,6 @@ using FluentResults;
 
 using gardenor.lims.adminpanel.Args.CoveragePlan;
 using gardenor.lims.adminpanel.Enums;
-using gardenor.lims.adminpanel.Extensions;
 using gardenor.lims.adminpanel.Localization;
 using gardenor.lims.adminpanel.LocalEventArgs.CoveragePlan;
 
@@ -63,10 +62,7 @@ public class CoveragePlanManager : DomainService, ICoveragePlanManager
         if (await IsCoveragePlanNameExistsAsync(entity.Name))
             return Result.Fail(Localizer["ErrorCode:Adminpanel:410", "Coverage Plan", $"name '{entity.Name}'"]);
 
-        //c. Create add coverage plan
-        await Repository.InsertAsync(entity);
-
-        //d. CoveragePlanLog for CoveragePlanActionEnum.Created
+        //c. CoveragePlanLog for CoveragePlanActionEnum.Created
         entity.AddCoveragePlanLog(CoveragePlanLogValueObject.Create(new CreateCoveragePlanLogArgs
         {
             CreatorId = CurrentUser.Id ?? Guid.Empty,
@@ -79,6 +75,9 @@ public class CoveragePlanManager : DomainService, ICoveragePlanManager
             Action = CoveragePlanLogActionEnum.Created,
             ActionDescription = Localizer[$"{nameof(CoveragePlanLogActionEnum)}:{(byte)CoveragePlanLogActionEnum.Created}"]
         }));
+
+        //d. Create add coverage plan
+        await Repository.InsertAsync(entity);
 
         //e. events
         await LocalEventBus.PublishAsync(new CoveragePlanCreatedEto
@@ -413,7 +412,7 @@ public class CoveragePlanManager : DomainService, ICoveragePlanManager
         // check if exists
         if (!await Repository.AnyAsync(a => a.Id == id))
             throw new BusinessException(
-                code: Localizer["ErrorCode:Adminpanel:414", "Coverage Plan", id], message: "ErrorCode:Adminpanel:414");
+                message: Localizer["ErrorCode:Adminpanel:414", "Coverage Plan", id], code: "ErrorCode:Adminpanel:414");
 
         // Deletion is done before publishing, so handlers of CoveragePlanDeletedEto run after the
         // delete call.
@@ -655,7 +654,8 @@ public class CoveragePlanManager : DomainService, ICoveragePlanManager
             // side, that side becomes an empty string.
             var oldValue = nestedPropertyName == null
                 ? entity.GetType().GetProperty(propertyName)?.GetValue(entity)?.ToString() ?? string.Empty
-                : entity.GetType().GetProperty(propertyName)?.GetValue(entity)?.GetType().GetProperty(nestedPropertyName)?.GetValue(entity.GetType().GetProperty(propertyName)?.GetValue(entity))?.ToString() ?? string.Empty;
+                // The plan's copy holds the id under its own name (Currency.CurrencyId), the args under Id.
+                : entity.GetType().GetProperty(propertyName)?.GetValue(entity)?.GetType().GetProperty(nestedPropertyName == "Id" ? propertyName + "Id" : nestedPropertyName)?.GetValue(entity.GetType().GetProperty(propertyName)?.GetValue(entity))?.ToString() ?? string.Empty;
 
             // The args side is read the same way. A property left null in args reads as an empty
             // string. So when an entity that has a value receives a null arg, a change to empty is

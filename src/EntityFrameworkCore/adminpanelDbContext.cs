@@ -22,6 +22,8 @@ using gardenor.lims.adminpanel.Branch;
 using gardenor.lims.adminpanel.Organization;
 using gardenor.lims.adminpanel.ReferringFacility;
 using gardenor.lims.adminpanel.RefundReason;
+using gardenor.lims.adminpanel.InsuranceProvider;
+using gardenor.lims.adminpanel.CoveragePlan;
 using Microsoft.EntityFrameworkCore;
 using Volo.Abp.EntityFrameworkCore;
 
@@ -57,6 +59,8 @@ public class adminpanelDbContext(DbContextOptions<adminpanelDbContext> options)
     public DbSet<ServiceEntity> Services { get; set; }
     public DbSet<MainPriceListEntity> MainPriceLists { get; set; }
     public DbSet<MainPriceListServiceEntity> MainPriceListServices { get; set; }
+    public DbSet<InsuranceProviderEntity> InsuranceProviders { get; set; }
+    public DbSet<CoveragePlanEntity> CoveragePlans { get; set; }
     public DbSet<BloodGroupEnumEntity> BloodGroupEnums { get; set; }
     public DbSet<CoveragePlanLogActionEnumEntity> CoveragePlanLogActionEnums { get; set; }
     public DbSet<CoveragePlanMainPriceListTypeEnumEntity> CoveragePlanMainPriceListTypeEnums { get; set; }

@@ -1,4 +1,6 @@
 using gardenor.lims.adminpanel.Branch;
+using gardenor.lims.adminpanel.CoveragePlan;
+using gardenor.lims.adminpanel.InsuranceProvider;
 using gardenor.lims.adminpanel.City;
 using gardenor.lims.adminpanel.EntityFrameworkCore.Repositories;
 using gardenor.lims.adminpanel.Organization;
@@ -37,6 +39,8 @@ public class adminpanelEntityFrameworkCoreModule : AbpModule
             options.AddRepository<ReferringFacilityEntity, ReferringFacilityRepository>();
             options.AddRepository<ServiceEntity, ServiceServiceRepository>();
             options.AddRepository<MainPriceListServiceEntity, MainPriceListServiceRepository>();
+            options.AddRepository<InsuranceProviderEntity, InsuranceProviderRepository>();
+            options.AddRepository<CoveragePlanEntity, CoveragePlanRepository>();
         });
 
         var databaseName = $"adminpanel-{Guid.NewGuid()}";

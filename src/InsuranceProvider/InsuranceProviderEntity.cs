@@ -81,7 +81,7 @@ namespace gardenor.lims.adminpanel.InsuranceProvider
                 MaximumRequestLimitPerPatient = args.MaximumRequestLimitPerPatient,
 
                 ProviderCategory = InsuranceProviderCategoryValueObject.Create(args.ProviderCategoryId, args.ProviderCategoryName),
-                Address = InsuranceProviderAddressValueObject.Create(args.RegionId, args.RegionName, args.CityName, args.CityName, args.CountryName),
+                Address = InsuranceProviderAddressValueObject.Create(args.RegionId, args.RegionName, args.CityName, args.StateName, args.CountryName),
                 LinkedRequirementsForm = args.LinkedRequirementsForm == null ? null : InsuranceProviderLinkedRequirementsFormValueObject.Create(args.LinkedRequirementsForm.LinkedRequirementsFormId, args.LinkedRequirementsForm.LinkedRequirementsFormName)
             };
         }

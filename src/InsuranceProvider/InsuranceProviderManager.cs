@@ -6,7 +6,6 @@ using gardenor.lims.adminpanel.Args.InsuranceProvider;
 using gardenor.lims.adminpanel.Enums;
 using gardenor.lims.adminpanel.Localization;
 using gardenor.lims.adminpanel.LocalEventArgs.InsuranceProvider;
-using gardenor.lims.shared.Extensions;
 using JetBrains.Annotations;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Localization;
@@ -31,7 +30,6 @@ using Volo.Abp.Guids;
 using Volo.Abp.Identity;
 using Volo.Abp.PermissionManagement;
 using Volo.Abp.PermissionManagement.Identity;
-using Volo.Abp.Settings;
 using Volo.Abp.Users;
 
 namespace gardenor.lims.adminpanel.InsuranceProvider;
