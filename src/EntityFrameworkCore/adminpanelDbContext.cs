@@ -25,6 +25,8 @@ using gardenor.lims.adminpanel.RefundReason;
 using gardenor.lims.adminpanel.GlabUser;
 using gardenor.lims.adminpanel.Doctor;
 using gardenor.lims.adminpanel.Patient;
+using gardenor.lims.adminpanel.InsuranceProvider;
+using gardenor.lims.adminpanel.CoveragePlan;
 using Microsoft.EntityFrameworkCore;
 using Volo.Abp.EntityFrameworkCore;
 
@@ -63,6 +65,8 @@ public class adminpanelDbContext(DbContextOptions<adminpanelDbContext> options)
     public DbSet<GlabUserEntity> GlabUsers { get; set; }
     public DbSet<DoctorEntity> Doctors { get; set; }
     public DbSet<PatientEntity> Patients { get; set; }
+    public DbSet<InsuranceProviderEntity> InsuranceProviders { get; set; }
+    public DbSet<CoveragePlanEntity> CoveragePlans { get; set; }
     public DbSet<BloodGroupEnumEntity> BloodGroupEnums { get; set; }
     public DbSet<CoveragePlanLogActionEnumEntity> CoveragePlanLogActionEnums { get; set; }
     public DbSet<CoveragePlanMainPriceListTypeEnumEntity> CoveragePlanMainPriceListTypeEnums { get; set; }

@@ -1,4 +1,6 @@
 using gardenor.lims.adminpanel.Branch;
+using gardenor.lims.adminpanel.CoveragePlan;
+using gardenor.lims.adminpanel.InsuranceProvider;
 using gardenor.lims.adminpanel.City;
 using gardenor.lims.adminpanel.Doctor;
 using gardenor.lims.adminpanel.EntityFrameworkCore.Repositories;
@@ -43,6 +45,8 @@ public class adminpanelEntityFrameworkCoreModule : AbpModule
             options.AddRepository<GlabUserEntity, GlabUserRepository>();
             options.AddRepository<DoctorEntity, DoctorRepository>();
             options.AddRepository<PatientEntity, PatientRepository>();
+            options.AddRepository<InsuranceProviderEntity, InsuranceProviderRepository>();
+            options.AddRepository<CoveragePlanEntity, CoveragePlanRepository>();
         });
 
         var databaseName = $"adminpanel-{Guid.NewGuid()}";
