@@ -316,8 +316,8 @@ public class CoveragePlanServiceManager : DomainService, ICoveragePlanServiceMan
         // BusinessException.
         var entityExists = await Repository.AnyAsync(a => a.Id == id);
         if (!entityExists) throw new BusinessException(
-                Localizer["ErrorCode:Adminpanel:414", "Coverage Plan Service", id],
-                "ErrorCode:Adminpanel:414",
+                message: Localizer["ErrorCode:Adminpanel:414", "Coverage Plan Service", id],
+                code: "ErrorCode:Adminpanel:414",
                 logLevel: Microsoft.Extensions.Logging.LogLevel.Warning
             );
 

@@ -27,6 +27,7 @@ using gardenor.lims.adminpanel.Doctor;
 using gardenor.lims.adminpanel.Patient;
 using gardenor.lims.adminpanel.InsuranceProvider;
 using gardenor.lims.adminpanel.CoveragePlan;
+using gardenor.lims.adminpanel.CoveragePlanService;
 using Microsoft.EntityFrameworkCore;
 using Volo.Abp.EntityFrameworkCore;
 
@@ -67,6 +68,7 @@ public class adminpanelDbContext(DbContextOptions<adminpanelDbContext> options)
     public DbSet<PatientEntity> Patients { get; set; }
     public DbSet<InsuranceProviderEntity> InsuranceProviders { get; set; }
     public DbSet<CoveragePlanEntity> CoveragePlans { get; set; }
+    public DbSet<CoveragePlanServiceEntity> CoveragePlanServices { get; set; }
     public DbSet<BloodGroupEnumEntity> BloodGroupEnums { get; set; }
     public DbSet<CoveragePlanLogActionEnumEntity> CoveragePlanLogActionEnums { get; set; }
     public DbSet<CoveragePlanMainPriceListTypeEnumEntity> CoveragePlanMainPriceListTypeEnums { get; set; }

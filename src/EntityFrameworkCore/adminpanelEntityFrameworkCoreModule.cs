@@ -1,5 +1,6 @@
 using gardenor.lims.adminpanel.Branch;
 using gardenor.lims.adminpanel.CoveragePlan;
+using gardenor.lims.adminpanel.CoveragePlanService;
 using gardenor.lims.adminpanel.InsuranceProvider;
 using gardenor.lims.adminpanel.City;
 using gardenor.lims.adminpanel.Doctor;
@@ -47,6 +48,7 @@ public class adminpanelEntityFrameworkCoreModule : AbpModule
             options.AddRepository<PatientEntity, PatientRepository>();
             options.AddRepository<InsuranceProviderEntity, InsuranceProviderRepository>();
             options.AddRepository<CoveragePlanEntity, CoveragePlanRepository>();
+            options.AddRepository<CoveragePlanServiceEntity, CoveragePlanServiceRepository>();
         });
 
         var databaseName = $"adminpanel-{Guid.NewGuid()}";
