@@ -1,7 +1,8 @@
 // Stand-in for the ABP package Volo.Abp.EntityFrameworkCore, which no registry serves. It hands on
 // to EF Core: each insert, update and delete is saved at once (there is no unit of work); an
 // IMultiTenant entity takes the current tenant on insert and queries see the current tenant's rows
-// only; an ISoftDelete entity is marked deleted and hidden from queries; audit fields are set;
+// only; an ISoftDelete entity is marked deleted and hidden from queries (unless it is in
+// HardDeleteEntities); audit fields are set;
 // IHasEntityVersion counts up on update; extra properties are stored as JSON.
 using System.Linq.Expressions;
 using System.Reflection;
@@ -33,6 +34,9 @@ public abstract class AbpDbContext<TDbContext>(DbContextOptions<TDbContext> opti
         LazyServiceProvider?.LazyGetRequiredService<IOptions<AbpMultiTenancyOptions>>().Value.IsEnabled == true;
 
     protected bool IsSoftDeleteFilterEnabled => true;
+
+    /// <summary>ISoftDelete entities to remove for good at the next save (ABP's hard delete).</summary>
+    public HashSet<object> HardDeleteEntities { get; } = new(ReferenceEqualityComparer.Instance);
 
     private static readonly MethodInfo ConfigureBasePropertiesMethod = typeof(AbpDbContext<TDbContext>)
         .GetMethod(nameof(ConfigureBaseProperties), BindingFlags.Instance | BindingFlags.NonPublic);
@@ -114,7 +118,7 @@ public abstract class AbpDbContext<TDbContext>(DbContextOptions<TDbContext> opti
                 case EntityState.Modified:
                     SetModified(entry, userId, now);
                     break;
-                case EntityState.Deleted when entry.Entity is ISoftDelete:
+                case EntityState.Deleted when entry.Entity is ISoftDelete && !HardDeleteEntities.Remove(entry.Entity):
                     RestoreOwnedEntries(entry);
                     entry.State = EntityState.Modified;
                     SetIfPresent(entry, nameof(ISoftDelete.IsDeleted), true);

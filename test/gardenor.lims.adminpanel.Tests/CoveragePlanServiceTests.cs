@@ -169,5 +169,11 @@ public class CoveragePlanServiceTests : AdminpanelTestBase
         Assert.Equal([CoveragePlanLogActionEnum.ManyServicesAdded, CoveragePlanLogActionEnum.ManyServicesAdded, CoveragePlanLogActionEnum.ManyServicesPriceUpdated,
             CoveragePlanLogActionEnum.ManyServicesAdded, CoveragePlanLogActionEnum.ManyServicesPriceUpdated, CoveragePlanLogActionEnum.ManyServicesRemoved,
             CoveragePlanLogActionEnum.ManyServicesChanged], Logged());
+
+        // The replace-all takes the plan's own rows back, changed, as its complete set.
+        var esr = (await Manager.GetQueryableAsync()).Single(x => x.CoveragePlan.Id == Gold);
+        esr.SetServicePrice(3);
+        Assert.True((await Manager.UpdateManyCoveragePlanServicesAsync(Gold, [esr], CoveragePlanServiceAction.Update)).IsSuccess);
+        Assert.Equal([(Esr, 3m)], Stored().Select(x => (x.Service.Id, x.ServicePrice)));
     }
 }

@@ -70,8 +70,10 @@ public class CoveragePlanServiceRepository(IDbContextProvider<adminpanelDbContex
         await UpdateManyAsync(entities);
     }
 
+    /// <summary>Removes the rows for good, as a bulk delete does, so that their ids can be inserted again.</summary>
     public async Task BulkDeleteAsync(List<CoveragePlanServiceEntity> entities)
     {
+        (await GetDbContextAsync()).HardDeleteEntities.UnionWith(entities);
         await DeleteManyAsync(entities);
     }
 

@@ -50,8 +50,10 @@ public class MainPriceListServiceRepository(IDbContextProvider<adminpanelDbConte
         await UpdateManyAsync(entities);
     }
 
+    /// <summary>Removes the rows for good, as a bulk delete does, so that their ids can be inserted again.</summary>
     public async Task BulkDeleteAsync(List<MainPriceListServiceEntity> entities)
     {
+        (await GetDbContextAsync()).HardDeleteEntities.UnionWith(entities);
         await DeleteManyAsync(entities);
     }
 }
