@@ -2,6 +2,7 @@ using AbpExt.BranchAuthorityManagement;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Localization;
 using gardenor.lims.adminpanel.Localization;
+using gardenor.lims.adminpanel.LocalizationText.Contributors;
 using gardenor.lims.shared;
 using Volo.Abp.SettingManagement;
 using Volo.Abp.AuditLogging;
@@ -43,7 +44,8 @@ public class adminpanelDomainModule : AbpModule
 {
     /// <summary>
     /// Registers AutoMapper for this assembly's profiles and turns multi-tenancy on, so
-    /// IMultiTenant entities are filtered by the current tenant.
+    /// IMultiTenant entities are filtered by the current tenant. Texts stored in the database take
+    /// part in the adminpanel localization resource.
     /// </summary>
     public override void ConfigureServices(ServiceConfigurationContext context)
     {
@@ -51,6 +53,10 @@ public class adminpanelDomainModule : AbpModule
         Configure<AbpMultiTenancyOptions>(options =>
         {
             options.IsEnabled = true;
+        });
+        Configure<AbpLocalizationOptions>(options =>
+        {
+            options.Resources.Get<adminpanelResource>().Contributors.Add(new DbLocalizationResourceContributor());
         });
     }
 }

@@ -1,7 +1,10 @@
 // Stand-in for the ABP packages Volo.Abp.Security and Volo.Abp.Users, which no registry serves:
-// the current principal flows with the async context, and the current user is read from it.
+// the current principal flows with the async context, the current user is read from it, and the
+// claims-principal factory runs the registered claims contributors on a signed-in user's principal.
 using System.Security.Claims;
 using System.Security.Principal;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Options;
 using Volo.Abp.DependencyInjection;
 using Volo.Abp.Security.Claims;
 
@@ -45,6 +48,34 @@ namespace Volo.Abp.Security.Claims
     public interface IAbpClaimsPrincipalContributor
     {
         Task ContributeAsync(AbpClaimsPrincipalContributorContext context);
+    }
+
+    public class AbpClaimsPrincipalFactoryOptions
+    {
+        /// <summary>Contributor types, collected from the container when the services are configured.</summary>
+        public List<Type> Contributors { get; } = new();
+    }
+
+    public interface IAbpClaimsPrincipalFactory
+    {
+        Task<ClaimsPrincipal> CreateAsync(ClaimsPrincipal existsClaimsPrincipal = null);
+    }
+
+    /// <summary>Runs every registered contributor, each in a scope of its own, on the principal.</summary>
+    public class AbpClaimsPrincipalFactory(IServiceScopeFactory serviceScopeFactory, IOptions<AbpClaimsPrincipalFactoryOptions> options)
+        : IAbpClaimsPrincipalFactory, ITransientDependency
+    {
+        public virtual async Task<ClaimsPrincipal> CreateAsync(ClaimsPrincipal existsClaimsPrincipal = null)
+        {
+            var principal = existsClaimsPrincipal ?? new ClaimsPrincipal(new ClaimsIdentity());
+            foreach (var contributorType in options.Value.Contributors)
+            {
+                using var scope = serviceScopeFactory.CreateScope();
+                var contributor = (IAbpClaimsPrincipalContributor)scope.ServiceProvider.GetRequiredService(contributorType);
+                await contributor.ContributeAsync(new AbpClaimsPrincipalContributorContext(principal, scope.ServiceProvider));
+            }
+            return principal;
+        }
     }
 }
 

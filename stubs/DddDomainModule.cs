@@ -1,8 +1,9 @@
 // Stand-in for the ABP modules behind the domain layer (Volo.Abp.Ddd.Domain with the event bus,
 // data and multi-tenancy modules), which no registry serves. Without Autofac, its registrar does
 // what ABP's property injection and registration hooks do: it gives each created service that has
-// a LazyServiceProvider property its provider, and collects the event handlers and data seed
-// contributors that the container holds.
+// a LazyServiceProvider property its provider, and collects the event handlers, data seed
+// contributors and claims contributors that the container holds. The tenant store's tenants are
+// bound from the configuration.
 using Microsoft.Extensions.DependencyInjection;
 using Volo.Abp.Data;
 using Volo.Abp.DependencyInjection;
@@ -10,6 +11,8 @@ using Volo.Abp.EventBus;
 using Volo.Abp.EventBus.Distributed;
 using Volo.Abp.EventBus.Local;
 using Volo.Abp.Modularity;
+using Volo.Abp.MultiTenancy;
+using Volo.Abp.Security.Claims;
 
 namespace Volo.Abp.Domain;
 
@@ -19,6 +22,11 @@ public class AbpDddDomainModule : AbpModule
     {
         var registrars = context.Services.GetConventionalRegistrars();
         registrars[registrars.FindIndex(r => r is DefaultConventionalRegistrar)] = new AbpStubConventionalRegistrar();
+    }
+
+    public override void ConfigureServices(ServiceConfigurationContext context)
+    {
+        Configure<AbpDefaultTenantStoreOptions>(context.Services.GetConfiguration());
     }
 }
 
@@ -40,6 +48,10 @@ public class AbpStubConventionalRegistrar : DefaultConventionalRegistrar
         if (typeof(IDataSeedContributor).IsAssignableFrom(type))
         {
             services.Configure<AbpDataSeedOptions>(options => options.Contributors.Add(type));
+        }
+        if (typeof(IAbpClaimsPrincipalContributor).IsAssignableFrom(type))
+        {
+            services.Configure<AbpClaimsPrincipalFactoryOptions>(options => options.Contributors.Add(type));
         }
     }
 

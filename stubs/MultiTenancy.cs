@@ -1,5 +1,6 @@
 // Stand-in for the ABP package Volo.Abp.MultiTenancy, which no registry serves: the current tenant
-// flows with the async context and Change sets it for a block.
+// flows with the async context and Change sets it for a block; the tenant store reads the tenants
+// from the settings (the "Tenants" section of the configuration).
 using Volo.Abp.DependencyInjection;
 
 namespace Volo.Abp.MultiTenancy;
@@ -56,4 +57,19 @@ public interface ITenantStore
 {
     Task<TenantConfiguration> FindAsync(string name);
     Task<TenantConfiguration> FindAsync(Guid id);
+}
+
+public class AbpDefaultTenantStoreOptions
+{
+    public TenantConfiguration[] Tenants { get; set; } = [];
+}
+
+public class DefaultTenantStore(Microsoft.Extensions.Options.IOptionsMonitor<AbpDefaultTenantStoreOptions> options)
+    : ITenantStore, ITransientDependency
+{
+    public Task<TenantConfiguration> FindAsync(string name)
+        => Task.FromResult(options.CurrentValue.Tenants.FirstOrDefault(t => t.Name == name));
+
+    public Task<TenantConfiguration> FindAsync(Guid id)
+        => Task.FromResult(options.CurrentValue.Tenants.FirstOrDefault(t => t.Id == id));
 }

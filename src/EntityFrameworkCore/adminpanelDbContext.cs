@@ -1,6 +1,8 @@
+using gardenor.lims.adminpanel.LocalizationText;
 using gardenor.lims.adminpanel.Specialty;
 using Microsoft.EntityFrameworkCore;
 using Volo.Abp.EntityFrameworkCore;
+using Volo.Abp.Identity;
 
 namespace gardenor.lims.adminpanel.EntityFrameworkCore;
 
@@ -12,6 +14,9 @@ public class adminpanelDbContext(DbContextOptions<adminpanelDbContext> options)
     : AbpDbContext<adminpanelDbContext>(options)
 {
     public DbSet<SpecialtyEntity> Specialties { get; set; }
+    public DbSet<LocalizationTextEntity> LocalizationTexts { get; set; }
+    public DbSet<IdentityUser> Users { get; set; }
+    public DbSet<IdentityRole> Roles { get; set; }
 
     protected override void OnModelCreating(ModelBuilder builder)
     {

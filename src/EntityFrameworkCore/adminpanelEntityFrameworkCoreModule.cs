@@ -1,3 +1,5 @@
+using gardenor.lims.adminpanel.EntityFrameworkCore.Repositories;
+using gardenor.lims.adminpanel.LocalizationText;
 using Microsoft.EntityFrameworkCore;
 using Volo.Abp.EntityFrameworkCore;
 using Volo.Abp.Modularity;
@@ -20,6 +22,7 @@ public class adminpanelEntityFrameworkCoreModule : AbpModule
         context.Services.AddAbpDbContext<adminpanelDbContext>(options =>
         {
             options.AddDefaultRepositories(includeAllEntities: true);
+            options.AddRepository<LocalizationTextEntity, LocalizationTextRepository>();
         });
 
         var databaseName = $"adminpanel-{Guid.NewGuid()}";

@@ -27,9 +27,14 @@ public abstract class AdminpanelTestBase : IAsyncLifetime
         {
             options.Services.AddSingleton<EventRecorder>();
             options.Services.Configure<AbpEventHandlerOptions>(o => o.Handlers.Add(typeof(EventRecorder)));
+            ConfigureServices(options.Services);
         });
         await Application.InitializeAsync();
         await GetRequiredService<IadminpanelDbSchemaMigrator>().MigrateAsync();
+    }
+
+    protected virtual void ConfigureServices(IServiceCollection services)
+    {
     }
 
     public async Task DisposeAsync()
