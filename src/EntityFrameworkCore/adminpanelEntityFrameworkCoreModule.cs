@@ -1,5 +1,19 @@
 using gardenor.lims.adminpanel.EntityFrameworkCore.Repositories;
 using gardenor.lims.adminpanel.LocalizationText;
+using gardenor.lims.adminpanel.Branch;
+using gardenor.lims.adminpanel.CoveragePlan;
+using gardenor.lims.adminpanel.InsuranceProvider;
+using gardenor.lims.adminpanel.City;
+using gardenor.lims.adminpanel.Doctor;
+using gardenor.lims.adminpanel.EntityFrameworkCore.Repositories;
+using gardenor.lims.adminpanel.GlabUser;
+using gardenor.lims.adminpanel.Organization;
+using gardenor.lims.adminpanel.Patient;
+using gardenor.lims.adminpanel.ReferringFacility;
+using gardenor.lims.adminpanel.MainPriceListService;
+using gardenor.lims.adminpanel.Region;
+using gardenor.lims.adminpanel.Service;
+using gardenor.lims.adminpanel.State;
 using Microsoft.EntityFrameworkCore;
 using Volo.Abp.EntityFrameworkCore;
 using Volo.Abp.Modularity;
@@ -23,6 +37,19 @@ public class adminpanelEntityFrameworkCoreModule : AbpModule
         {
             options.AddDefaultRepositories(includeAllEntities: true);
             options.AddRepository<LocalizationTextEntity, LocalizationTextRepository>();
+            options.AddRepository<StateEntity, StateRepository>();
+            options.AddRepository<CityEntity, CityRepository>();
+            options.AddRepository<RegionEntity, RegionRepository>();
+            options.AddRepository<BranchEntity, BranchRepository>();
+            options.AddRepository<OrganizationEntity, OrganizationRepository>();
+            options.AddRepository<ReferringFacilityEntity, ReferringFacilityRepository>();
+            options.AddRepository<ServiceEntity, ServiceServiceRepository>();
+            options.AddRepository<MainPriceListServiceEntity, MainPriceListServiceRepository>();
+            options.AddRepository<GlabUserEntity, GlabUserRepository>();
+            options.AddRepository<DoctorEntity, DoctorRepository>();
+            options.AddRepository<PatientEntity, PatientRepository>();
+            options.AddRepository<InsuranceProviderEntity, InsuranceProviderRepository>();
+            options.AddRepository<CoveragePlanEntity, CoveragePlanRepository>();
         });
 
         var databaseName = $"adminpanel-{Guid.NewGuid()}";
