@@ -1,5 +1,6 @@
 // The host's part: start the module with its data layer, sign a user of a tenant in, create the
-// schema, call a domain service through the container and print what comes back.
+// schema, seed the lab user and the data, call a domain service through the container and print
+// what comes back.
 using System.Security.Claims;
 using FluentResults;
 using gardenor.lims.adminpanel.Data;
@@ -7,6 +8,7 @@ using gardenor.lims.adminpanel.EntityFrameworkCore;
 using gardenor.lims.adminpanel.Specialty;
 using Microsoft.Extensions.DependencyInjection;
 using Volo.Abp;
+using Volo.Abp.Data;
 using Volo.Abp.MultiTenancy;
 using Volo.Abp.Security.Claims;
 
@@ -24,6 +26,10 @@ using (services.GetRequiredService<ICurrentPrincipalAccessor>().Change(new Claim
 ], "example"))))
 {
     await services.GetRequiredService<IadminpanelDbSchemaMigrator>().MigrateAsync();
+    var seeded = await services.GetRequiredService<IGlabUserDataSeeder>().SeedAsync("admin@lab.example", "1q2w3E*", tenantId);
+    Console.WriteLine($"Glab user seeding: user created {seeded.CreatedAdminUser}, admin role created {seeded.CreatedAdminRole}");
+    await services.GetRequiredService<IDataSeeder>().SeedAsync(new DataSeedContext(tenantId));
+    Console.WriteLine("Data seeding: done");
 
     var specialties = services.GetRequiredService<ISpecialtyManager>();
     foreach (var name in new[] { "Cardiology", "Hematology", "Cardiology" })

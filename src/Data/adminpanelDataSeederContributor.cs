@@ -20,13 +20,11 @@ using gardenor.lims.adminpanel.Service;
 using gardenor.lims.adminpanel.MainPriceList;
 using Volo.Abp.Identity;
 using System.Linq.Expressions;
-using gardenor.lims.adminpanel.Args.Permissions;
 using gardenor.lims.adminpanel.InsuranceProvider;
 using gardenor.lims.adminpanel.Args.CoveragePlan;
 using gardenor.lims.adminpanel.Args.Currency;
 using gardenor.lims.adminpanel.Args.InsuranceProvider;
 using gardenor.lims.adminpanel.Args.MainPriceList;
-using gardenor.lims.adminpanel.Args.ProviderCategory;
 using gardenor.lims.adminpanel.CoveragePlan;
 using gardenor.lims.adminpanel.Currency;
 using gardenor.lims.adminpanel.ProviderCategory;
@@ -457,7 +455,7 @@ public class adminpanelDataSeederContributor(
     private async Task MainPriceListAsync()
     {
         // The price list is only inserted when no list named "System Default" exists.
-        // MainPriceListId is set only on that insert path.
+        // MainPriceListId, name and code are set only on that insert path.
         if (!await MainPriceListRepository.AnyAsync(x => x.Name.Equals("System Default")))
         {
             // The price list code gets a suffix from 1 to 999 padded to three digits, for example
@@ -470,6 +468,8 @@ public class adminpanelDataSeederContributor(
                 Code = $"Def{randomNumber:D3}",
                 ActiveStatus = true
             }))).Id;
+            MainPriceListName = "System Default";
+            MainPriceListCode = $"Def{randomNumber:D3}";
         }
     }
 
