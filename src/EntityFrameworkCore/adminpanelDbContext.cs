@@ -1,3 +1,4 @@
+using gardenor.lims.adminpanel.LocalizationText;
 using gardenor.lims.adminpanel.Currency;
 using gardenor.lims.adminpanel.PatientLocation;
 using gardenor.lims.adminpanel.Phlebotomist;
@@ -30,6 +31,7 @@ using gardenor.lims.adminpanel.CoveragePlan;
 using gardenor.lims.adminpanel.CoveragePlanService;
 using Microsoft.EntityFrameworkCore;
 using Volo.Abp.EntityFrameworkCore;
+using Volo.Abp.Identity;
 
 namespace gardenor.lims.adminpanel.EntityFrameworkCore;
 
@@ -41,6 +43,9 @@ public class adminpanelDbContext(DbContextOptions<adminpanelDbContext> options)
     : AbpDbContext<adminpanelDbContext>(options)
 {
     public DbSet<SpecialtyEntity> Specialties { get; set; }
+    public DbSet<LocalizationTextEntity> LocalizationTexts { get; set; }
+    public DbSet<IdentityUser> Users { get; set; }
+    public DbSet<IdentityRole> Roles { get; set; }
     public DbSet<CurrencyEntity> Currencies { get; set; }
     public DbSet<ProviderCategoryEntity> ProviderCategories { get; set; }
     public DbSet<PatientLocationEntity> PatientLocations { get; set; }

@@ -1,3 +1,5 @@
+using gardenor.lims.adminpanel.EntityFrameworkCore.Repositories;
+using gardenor.lims.adminpanel.LocalizationText;
 using gardenor.lims.adminpanel.Branch;
 using gardenor.lims.adminpanel.CoveragePlan;
 using gardenor.lims.adminpanel.CoveragePlanService;
@@ -35,6 +37,7 @@ public class adminpanelEntityFrameworkCoreModule : AbpModule
         context.Services.AddAbpDbContext<adminpanelDbContext>(options =>
         {
             options.AddDefaultRepositories(includeAllEntities: true);
+            options.AddRepository<LocalizationTextEntity, LocalizationTextRepository>();
             options.AddRepository<StateEntity, StateRepository>();
             options.AddRepository<CityEntity, CityRepository>();
             options.AddRepository<RegionEntity, RegionRepository>();
