@@ -6,7 +6,6 @@ using gardenor.lims.adminpanel.CoveragePlanService;
 using gardenor.lims.adminpanel.InsuranceProvider;
 using gardenor.lims.adminpanel.City;
 using gardenor.lims.adminpanel.Doctor;
-using gardenor.lims.adminpanel.EntityFrameworkCore.Repositories;
 using gardenor.lims.adminpanel.GlabUser;
 using gardenor.lims.adminpanel.Organization;
 using gardenor.lims.adminpanel.Patient;
