@@ -57,7 +57,7 @@ public class OrganizationManager : DomainService, IOrganizationManager, ITransie
         if (await IsOrganizationNameExists(entity.Name))
             return Result.Fail(Localizer["ErrorCode:Adminpanel:410", "Organization", $"name '{entity.Name}'"]);
 
-        if (await IsPortalDataNotValid(entity))
+        if (await IsPortalDataNotValid(entity.AccessPortal, entity.LoginUserName, entity.Password))
             return Result.Fail(Localizer["ErrorCode:Adminpanel:416"]);
 
         await OrganizationRepository.InsertAsync(entity);
@@ -68,7 +68,7 @@ public class OrganizationManager : DomainService, IOrganizationManager, ITransie
         if (await NotValidOrganizationNameForUpdate(entity.Name,args.Name))
             return Result.Fail(Localizer["ErrorCode:Adminpanel:410", "Organization", $"name '{args.Name}'"]);
 
-        if (await IsPortalDataNotValid(entity))
+        if (await IsPortalDataNotValid(args.AccessPortal ?? entity.AccessPortal, args.LoginUserName ?? entity.LoginUserName, args.Password ?? entity.Password))
             return Result.Fail(Localizer["ErrorCode:Adminpanel:416"]);
 
         entity.Name = args.Name ?? entity.Name;
@@ -111,8 +111,8 @@ public class OrganizationManager : DomainService, IOrganizationManager, ITransie
         return name is not null && entityName != name && await IsOrganizationNameExists(name);
     }
 
-    private async Task<bool> IsPortalDataNotValid(OrganizationEntity entity)
+    private async Task<bool> IsPortalDataNotValid(bool accessPortal, string loginUserName, string password)
     {
-        return entity.AccessPortal && (string.IsNullOrEmpty(entity.LoginUserName) || string.IsNullOrEmpty(entity.Password));
+        return accessPortal && (string.IsNullOrEmpty(loginUserName) || string.IsNullOrEmpty(password));
     }
 }

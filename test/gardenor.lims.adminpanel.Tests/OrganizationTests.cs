@@ -40,6 +40,7 @@ public class OrganizationTests : AdminpanelTestBase
         var beta = (await manager.CreateAsync(NewOrganization("Beta Clinic", Clinic, "022"))).Value;
         Assert.Equal("Organization with name 'Alpha Lab' already exists.", (await manager.CreateAsync(NewOrganization("Alpha Lab", Lab, "033"))).Errors.Single().Message);
         Assert.Equal("The portal login data is not valid.", (await manager.CreateAsync(NewOrganization("Gamma", Lab, "044", portal: true))).Errors.Single().Message);
+        Assert.Equal("The portal login data is not valid.", (await manager.UpdateAsync(beta, new UpdateOrganizationArgs { AccessPortal = true })).Errors.Single().Message);
 
         Task<List<Guid>> Filter(OrganizationCreateFilteredQueryArgs args) =>
             manager.CreateFilteredQuery(args).ContinueWith(t => t.Result.Value.Select(x => x.Id).ToList());
@@ -51,7 +52,7 @@ public class OrganizationTests : AdminpanelTestBase
         Assert.True((await manager.UpdateAsync(beta, new UpdateOrganizationArgs { Name = "Alpha Lab" })).IsFailed);
         Assert.True((await manager.UpdateAsync(beta, new UpdateOrganizationArgs { Name = "Beta Center", CityName = "Hama" })).IsSuccess);
         var stored = (await Stored<OrganizationEntity>()).Single(x => x.Id == beta.Id);
-        Assert.Equal(("Beta Center", Clinic, "Hama", "Waer"), (stored.Name, stored.Type, stored.Address.CityName, stored.Address.RegionName));
+        Assert.Equal(("Beta Center", Clinic, "Hama", "Waer", false), (stored.Name, stored.Type, stored.Address.CityName, stored.Address.RegionName, stored.AccessPortal));
 
         await manager.UpdateOrganizationAddressAsync(new UpdateOrganizationAddressArgs { RegionId = RegionId, RegionName = "Old Town", CityName = "Homs City", StateName = "Homs", CountryName = "Syria" });
         Assert.All(await Stored<OrganizationEntity>(), x => Assert.Equal(("Old Town", "Homs City"), (x.Address.RegionName, x.Address.CityName)));
