@@ -210,7 +210,7 @@ namespace gardenor.lims.adminpanel.MainPriceList
         {
             if (!await MainPriceListRepository.AnyAsync(a => a.Id == id))
             {
-                throw new BusinessException(Localizer["ErrorCode:Adminpanel:414", "Main Price List", id], "ErrorCode:Adminpanel:414");
+                throw new BusinessException(message: Localizer["ErrorCode:Adminpanel:414", "Main Price List", id], code: "ErrorCode:Adminpanel:414");
             }
             await MainPriceListRepository.DeleteAsync(id);
 

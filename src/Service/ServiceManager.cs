@@ -209,7 +209,7 @@ public class ServiceManager : DomainService, IServiceManager
   public async Task DeleteAsync(Guid id)
   {
     // Throws rather than returning a failed Result, unlike the other methods of this class.
-    if (!await this.ServiceRepository.AnyAsync(a => a.Id == id)) throw new BusinessException(Localizer["ErrorCode:Adminpanel:414", "Service", id], "ErrorCode:Adminpanel:414");
+    if (!await this.ServiceRepository.AnyAsync(a => a.Id == id)) throw new BusinessException(message: Localizer["ErrorCode:Adminpanel:414", "Service", id], code: "ErrorCode:Adminpanel:414");
 
     // Loaded before deletion because the name is needed for the deleted event.
     var service = await this.ServiceRepository.GetAsync(id, true);

@@ -59,7 +59,8 @@ public class MainPriceListTests : AdminpanelTestBase
 
         await Lists.DeleteAsync(cash.Id);
         Assert.Equal(cash.Id, Assert.Single(Published<MainPriceListDeletedLocalEto>()).MainPriceListId);
-        await Assert.ThrowsAsync<BusinessException>(() => Lists.DeleteAsync(cash.Id));
+        var missing = await Assert.ThrowsAsync<BusinessException>(() => Lists.DeleteAsync(cash.Id));
+        Assert.Equal(($"Main Price List '{cash.Id}' was not found.", "ErrorCode:Adminpanel:414"), (missing.Message, missing.Code));
         Assert.Equal(insurance.Id, Assert.Single(await Lists.GetQueryableAsync()).Id);
     }
 

@@ -54,7 +54,8 @@ public class ServiceTests : AdminpanelTestBase
 
         await Manager.DeleteAsync(esr.Id);
         Assert.Equal("ESR", Assert.Single(Published<ServiceDeletedLocalEto>()).ServiceName);
-        await Assert.ThrowsAsync<BusinessException>(() => Manager.DeleteAsync(esr.Id));
+        var missing = await Assert.ThrowsAsync<BusinessException>(() => Manager.DeleteAsync(esr.Id));
+        Assert.Equal(($"Service '{esr.Id}' was not found.", "ErrorCode:Adminpanel:414"), (missing.Message, missing.Code));
         Assert.Equal(2, (await Manager.GetQueryableAsync()).Count());
     }
 
