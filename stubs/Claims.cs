@@ -14,8 +14,6 @@ namespace Volo.Abp.Security.Claims
     {
         public static string UserId { get; set; } = ClaimTypes.NameIdentifier;
         public static string UserName { get; set; } = ClaimTypes.Name;
-        public static string Email { get; set; } = ClaimTypes.Email;
-        public static string Role { get; set; } = ClaimTypes.Role;
         public static string TenantId { get; set; } = "tenantid";
     }
 
@@ -87,8 +85,6 @@ namespace System.Security.Principal
 
         public static Guid? FindTenantId(this IIdentity identity) => FindGuid(identity, AbpClaimTypes.TenantId);
 
-        public static Guid? FindUserId(this ClaimsPrincipal principal) => FindGuid(principal?.Identity, AbpClaimTypes.UserId);
-
         private static Guid? FindGuid(IIdentity identity, string claimType)
         {
             var value = (identity as ClaimsIdentity)?.FindFirst(claimType)?.Value;
@@ -101,22 +97,16 @@ namespace Volo.Abp.Users
 {
     public interface ICurrentUser
     {
-        bool IsAuthenticated { get; }
         Guid? Id { get; }
         string UserName { get; }
-        string Email { get; }
         Guid? TenantId { get; }
-        string[] Roles { get; }
     }
 
     public class CurrentUser(ICurrentPrincipalAccessor principalAccessor) : ICurrentUser, ITransientDependency
     {
-        public bool IsAuthenticated => Id.HasValue;
         public Guid? Id => principalAccessor.Principal?.Identity?.FindUserId();
         public string UserName => Find(AbpClaimTypes.UserName);
-        public string Email => Find(AbpClaimTypes.Email);
         public Guid? TenantId => principalAccessor.Principal?.Identity?.FindTenantId();
-        public string[] Roles => principalAccessor.Principal?.FindAll(AbpClaimTypes.Role).Select(c => c.Value).Distinct().ToArray() ?? [];
 
         private string Find(string claimType) => principalAccessor.Principal?.FindFirst(claimType)?.Value;
     }

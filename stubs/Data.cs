@@ -45,23 +45,10 @@ public static class HasExtraPropertiesExtensions
 public class DataSeedContext
 {
     public Guid? TenantId { get; set; }
-    public Dictionary<string, object> Properties { get; } = new();
 
     public DataSeedContext(Guid? tenantId = null)
     {
         TenantId = tenantId;
-    }
-
-    public object this[string name]
-    {
-        get => Properties.GetValueOrDefault(name);
-        set => Properties[name] = value;
-    }
-
-    public virtual DataSeedContext WithProperty(string key, object value)
-    {
-        Properties[key] = value;
-        return this;
     }
 }
 

@@ -1,13 +1,12 @@
 // Stand-in for the ABP package Volo.Abp.Ddd.Domain, which no registry serves: the repository
-// interfaces that src/ calls, and the domain service base whose CurrentTenant, GuidGenerator and
-// Logger come from the container.
+// interfaces that src/ calls, and the domain service base whose CurrentTenant and Logger come from
+// the container.
 using System.Linq.Expressions;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using Volo.Abp.DependencyInjection;
 using Volo.Abp.Domain.Entities;
-using Volo.Abp.Guids;
 using Volo.Abp.MultiTenancy;
 
 namespace Volo.Abp.Domain.Repositories
@@ -30,7 +29,6 @@ namespace Volo.Abp.Domain.Repositories
     public interface IRepository<TEntity, TKey> : IRepository<TEntity> where TEntity : class, IEntity<TKey>
     {
         Task<TEntity> GetAsync(TKey id, bool includeDetails = true, CancellationToken cancellationToken = default);
-        Task<TEntity> FindAsync(TKey id, bool includeDetails = true, CancellationToken cancellationToken = default);
         Task DeleteAsync(TKey id, bool autoSave = false, CancellationToken cancellationToken = default);
         Task DeleteManyAsync(IEnumerable<TKey> ids, bool autoSave = false, CancellationToken cancellationToken = default);
     }
@@ -67,8 +65,6 @@ namespace Volo.Abp.Domain.Services
         public IAbpLazyServiceProvider LazyServiceProvider { get; set; }
 
         protected ICurrentTenant CurrentTenant => LazyServiceProvider.LazyGetRequiredService<ICurrentTenant>();
-
-        protected IGuidGenerator GuidGenerator => LazyServiceProvider.LazyGetService<IGuidGenerator>(SimpleGuidGenerator.Instance);
 
         protected ILogger Logger => LazyServiceProvider.LazyGetService<ILogger>(
             provider => provider.GetService<ILoggerFactory>()?.CreateLogger(GetType().FullName) ?? NullLogger.Instance);

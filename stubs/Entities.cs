@@ -33,22 +33,17 @@ namespace Volo.Abp.Domain.Entities
     public abstract class AggregateRoot<TKey> : Entity<TKey>, IHasExtraProperties
     {
         public virtual ExtraPropertyDictionary ExtraProperties { get; protected set; } = new();
-        public virtual string ConcurrencyStamp { get; set; } = Guid.NewGuid().ToString("N");
         protected AggregateRoot() { }
         protected AggregateRoot(TKey id) : base(id) { }
     }
 
     public class EntityNotFoundException : AbpException
     {
-        public Type EntityType { get; }
-        public object Id { get; }
         public EntityNotFoundException(Type entityType, object id = null)
             : base(id == null
                 ? $"There is no such an entity given id. Entity type: {entityType.FullName}"
                 : $"There is no such an entity. Entity type: {entityType.FullName}, id: {id}")
         {
-            EntityType = entityType;
-            Id = id;
         }
     }
 }

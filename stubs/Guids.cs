@@ -10,7 +10,5 @@ public interface IGuidGenerator
 
 public class SimpleGuidGenerator : IGuidGenerator, ITransientDependency
 {
-    public static SimpleGuidGenerator Instance { get; } = new();
-
     public Guid Create() => Guid.NewGuid();
 }

@@ -53,9 +53,8 @@ public class LocalizationResource(Type resourceType, string defaultCultureName)
     }
 }
 
-public class LocalizationResourceInitializationContext(LocalizationResource resource, IServiceProvider serviceProvider)
+public class LocalizationResourceInitializationContext(IServiceProvider serviceProvider)
 {
-    public LocalizationResource Resource { get; } = resource;
     public IServiceProvider ServiceProvider { get; } = serviceProvider;
 }
 
@@ -121,7 +120,7 @@ public class AbpStringLocalizerFactory(IOptions<AbpLocalizationOptions> options,
                 ?? throw new AbpException($"No localization resource is registered for {type.FullName}.");
             foreach (var contributor in resource.Contributors)
             {
-                contributor.Initialize(new LocalizationResourceInitializationContext(resource, serviceProvider));
+                contributor.Initialize(new LocalizationResourceInitializationContext(serviceProvider));
             }
             return new AbpStringLocalizer(resource);
         });

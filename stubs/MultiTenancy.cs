@@ -17,24 +17,20 @@ public class AbpMultiTenancyOptions
 
 public interface ICurrentTenant
 {
-    bool IsAvailable { get; }
     Guid? Id { get; }
-    string Name { get; }
     IDisposable Change(Guid? id, string name = null);
 }
 
 public class CurrentTenant : ICurrentTenant, ISingletonDependency
 {
-    private readonly AsyncLocal<(Guid? Id, string Name)> Current = new();
+    private readonly AsyncLocal<Guid?> Current = new();
 
-    public bool IsAvailable => Id.HasValue;
-    public Guid? Id => Current.Value.Id;
-    public string Name => Current.Value.Name;
+    public Guid? Id => Current.Value;
 
     public IDisposable Change(Guid? id, string name = null)
     {
         var parent = Current.Value;
-        Current.Value = (id, name);
+        Current.Value = id;
         return new DisposeAction(() => Current.Value = parent);
     }
 }
@@ -43,19 +39,10 @@ public class TenantConfiguration
 {
     public Guid Id { get; set; }
     public string Name { get; set; }
-
-    public TenantConfiguration() { }
-
-    public TenantConfiguration(Guid id, string name)
-    {
-        Id = id;
-        Name = name;
-    }
 }
 
 public interface ITenantStore
 {
-    Task<TenantConfiguration> FindAsync(string name);
     Task<TenantConfiguration> FindAsync(Guid id);
 }
 
@@ -67,9 +54,6 @@ public class AbpDefaultTenantStoreOptions
 public class DefaultTenantStore(Microsoft.Extensions.Options.IOptionsMonitor<AbpDefaultTenantStoreOptions> options)
     : ITenantStore, ITransientDependency
 {
-    public Task<TenantConfiguration> FindAsync(string name)
-        => Task.FromResult(options.CurrentValue.Tenants.FirstOrDefault(t => t.Name == name));
-
     public Task<TenantConfiguration> FindAsync(Guid id)
         => Task.FromResult(options.CurrentValue.Tenants.FirstOrDefault(t => t.Id == id));
 }
