@@ -127,7 +127,7 @@ public class CityManager : DomainService, ICityManager
         await LocalEventBus.PublishAsync(
             new CityUpdatedLocalEto()
             {
-                TenantId = entity.TenantId.Value,
+                TenantId = entity.TenantId ?? Guid.Empty,
                 CityId = entity.Id,
                 CityName = entity.CityName,
                 StateId = entity.State.StateId,

@@ -101,7 +101,7 @@ public class CountryManager : DomainService, ICountryManager
         await LocalEventBus.PublishAsync(
             new CountryUpdatedLocalEto()
             {
-                TenantId = CurrentTenant.Id.Value,
+                TenantId = CurrentTenant.Id ?? Guid.Empty,
                 CountryId = entity.Id,
                 CountryName = entity.CountryName,
                 CurrentUser = CurrentUser.ToCustomCurrentUser()

@@ -32,12 +32,12 @@ public class DoctorManager(
 
     public async Task<Result<DoctorEntity>> CreateAsync(DoctorEntity entity)
     {
-        if (await DoctorRepository.AnyAsync(x => x.Email == entity.Email))
+        if (!string.IsNullOrWhiteSpace(entity.Email) && await DoctorRepository.AnyAsync(x => x.Email == entity.Email))
         {
             return Result.Fail(Localizer["ErrorCode:Adminpanel:410", "Doctor", $"Email:{entity.Email}"]);
         }
 
-        if (await DoctorRepository.AnyAsync(x => x.UserName == entity.UserName))
+        if (!string.IsNullOrWhiteSpace(entity.UserName) && await DoctorRepository.AnyAsync(x => x.UserName == entity.UserName))
         {
             return Result.Fail(Localizer["ErrorCode:Adminpanel:410", "Doctor", $"Username: {entity.UserName}"]);
         }

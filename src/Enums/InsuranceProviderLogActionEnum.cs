@@ -27,4 +27,5 @@ public enum InsuranceProviderLogActionEnum : byte
     PortalLoginUserNameChanged = 23,
     ProviderCategoryChanged = 24,
     VisitMinimumPaidPercentMaxChanged = 25,
+    AdditionalInfoDeleted = 26,
 }

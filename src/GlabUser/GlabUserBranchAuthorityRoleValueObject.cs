@@ -42,9 +42,9 @@ public class GlabUserBranchAuthorityRoleValueObject : ValueObject
         yield return UserId;
         yield return AuthorityBranchId;
         yield return AuthorityBranchName;
-        // The array is yielded as one object, so equality depends on the array reference, not on
-        // the role strings it holds.
-        yield return Roles;
+        // Each role is yielded, so equality depends on the role strings, not on the array reference.
+        foreach (var role in Roles ?? [])
+            yield return role;
         yield return IsDefault;
     }
 }

@@ -224,7 +224,7 @@ namespace gardenor.lims.adminpanel.GlabUser
             catch (Exception ex)
             {
                 Logger.LogError($"Error checking code uniqueness: {ex.Message}");
-                return false;
+                throw;
             }
         }
 

@@ -97,6 +97,10 @@ public class InsuranceProviderManager(IInsuranceProviderRepository repository
             return Result.Fail(Localizer["ErrorCode:Adminpanel:410", "Insurance Provider", $"code '{entity.Code}'"]);
         }
 
+        var validationResult = ValidateForCreate(entity);
+        if (validationResult.IsFailed)
+            return Result.Fail(validationResult.Errors);
+
         var insuranceProviderLog = InsuranceProviderLogValueObject.Create(new CreateInsuranceProviderLogArgs
         {
             CreationTime = DateTime.UtcNow,
@@ -370,7 +374,7 @@ public class InsuranceProviderManager(IInsuranceProviderRepository repository
                 CreationTime = DateTime.UtcNow,
                 CreatorId = CurrentUser.Id ?? Guid.Empty,
                 CreatorName = CurrentUser.UserName,
-                LogAction = InsuranceProviderLogActionEnum.AdditionalInfoAdded,
+                LogAction = InsuranceProviderLogActionEnum.AdditionalInfoDeleted,
                 ActionDescription = "Insurance Provider Additional Info Deleted",
                 LogType = LogTypeEnum.DeletedSuccessfully,
                 InsuranceProviderId = entity.Id,
@@ -486,12 +490,13 @@ public class InsuranceProviderManager(IInsuranceProviderRepository repository
         {
             // Properties are looked up by name through reflection, so a key must match a property
             // name exactly on both types. If a property is missing on one side, its value reads as
-            // null, and null differs from any set value on the other side.
+            // null: missing on the entity, it differs from any set value; missing on args, it is skipped.
             var oldValue = entity.GetType().GetProperty(key)?.GetValue(entity)?.ToString();
             var newValue = args.GetType().GetProperty(key)?.GetValue(args)?.ToString();
             // The values are compared as strings. A decimal that changes only in scale counts as
-            // changed: 10.0 becomes "10.0" and 10.00 becomes "10.00".
-            if (oldValue != newValue)
+            // changed: 10.0 becomes "10.0" and 10.00 becomes "10.00". A null new value keeps the
+            // stored one, so it is not a change.
+            if (newValue != null && oldValue != newValue)
             {
                 var action = strLogActionMapping[key];
 

@@ -118,7 +118,7 @@ public class StateManager : DomainService, IStateManager
     {
         await LocalEventBus.PublishAsync(new StateUpdatedLocalEto
         {
-            TenantId = entity.TenantId!.Value,
+            TenantId = entity.TenantId ?? Guid.Empty,
             StateId = entity.Id,
             StateName = entity.StateName,
             CountryId = entity.Country.CountryId,

@@ -77,7 +77,7 @@ public class TitleManager : DomainService, ITitleManager
         if (await IsTitleNameExists(entity.Name))
             return Result.Fail<TitleEntity>(Localizer["ErrorCode:Adminpanel:410", "Title", $"name '{entity.Name}'"]);
 
-        if (await IsTitleCodeExists(entity.Code))
+        if (!string.IsNullOrWhiteSpace(entity.Code) && await IsTitleCodeExists(entity.Code))
             return Result.Fail<TitleEntity>(Localizer["ErrorCode:Adminpanel:410", "Title", $"code '{entity.Code}'"]);
 
         await TitleRepository.InsertAsync(entity);

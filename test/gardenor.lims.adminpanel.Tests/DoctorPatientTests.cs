@@ -43,6 +43,10 @@ public class DoctorPatientTests : AdminpanelTestBase
         Assert.Equal(("secret", "Waer"), (Stored<DoctorEntity>(bob.Id).Password, Stored<DoctorEntity>(bob.Id).Address.RegionName));
         Assert.Equal("Doctor with Code: D1 already exists.", (await Create("Cid", "D1")).Errors.Single().Message);
         Assert.True((await Create("Ann", "D3")).IsFailed);
+        // Doctors with no email or user name do not clash over them.
+        DoctorEntity NoLogin(string code) => DoctorEntity.Create(new CreateDoctorArgs { Id = Guid.NewGuid(), Name = "Walk-in", Code = code });
+        Assert.True((await manager.CreateAsync(NoLogin("D6"))).IsSuccess);
+        Assert.True((await manager.CreateAsync(NoLogin("D7"))).IsSuccess);
 
         Assert.Equal(bob.Id, (await manager.GetDoctorByUserIdAsync(bob.UserId.Value)).Value.Id);
         Assert.Equal(ann.Id, (await manager.GetDoctorByCodeAsync(" d1")).Value.Id);

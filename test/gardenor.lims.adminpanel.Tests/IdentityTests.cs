@@ -3,7 +3,9 @@ using gardenor.lims.adminpanel.Data;
 using gardenor.lims.adminpanel.IdentityServer.Roles;
 using gardenor.lims.adminpanel.Localization;
 using gardenor.lims.adminpanel.LocalizationText;
+using gardenor.lims.adminpanel.LocalizationText.Contributors;
 using Microsoft.Extensions.Localization;
+using Microsoft.Extensions.Options;
 using Volo.Abp.Domain.Repositories;
 using Volo.Abp.Identity;
 using Volo.Abp.Localization;
@@ -56,6 +58,10 @@ public class IdentityTests : AdminpanelTestBase
             CultureName = "ar", Key = "ErrorCode:Adminpanel:416", Value = "بيانات البوابة غير صحيحة"
         });
         var localizer = GetRequiredService<IStringLocalizer<adminpanelResource>>();
+        // A look-up by key, before any fill of all the texts, reads the stored texts too.
+        var contributor = GetRequiredService<IOptions<AbpLocalizationOptions>>().Value.Resources.Get<adminpanelResource>()
+            .Contributors.OfType<DbLocalizationResourceContributor>().Single();
+        Assert.Equal("بيانات البوابة غير صحيحة", contributor.GetOrNull("ar", "ErrorCode:Adminpanel:416")?.Value);
 
         using (CultureHelper.Use("ar"))
         {

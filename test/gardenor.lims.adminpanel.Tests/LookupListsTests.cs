@@ -82,6 +82,10 @@ public class LookupListsTests : AdminpanelTestBase
         await manager.DeleteAsync(doctor.Id);
         Assert.Equal(doctor.Id, Assert.Single(Published<TitleDeletedLocalEto>()).TitleId);
         Assert.Equal("Mr.", Assert.Single(await manager.GetQueryableAsync()).Name);
+
+        // Titles with no code do not clash over it.
+        Assert.True((await manager.CreateAsync(TitleEntity.Create(Guid.NewGuid(), "Miss", null))).IsSuccess);
+        Assert.True((await manager.CreateAsync(TitleEntity.Create(Guid.NewGuid(), "Madam", null))).IsSuccess);
     }
 
     [Fact]

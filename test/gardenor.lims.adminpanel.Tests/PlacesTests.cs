@@ -36,6 +36,14 @@ public class PlacesTests : AdminpanelTestBase
 
         await manager.DeleteAsync(syria.Id);
         Assert.Equal("Lebanon", Assert.Single(await manager.GetQueryableAsync()).CountryName);
+
+        // A host user, with no current tenant, updates a host country.
+        using (ChangeTenant(null))
+        {
+            var iraq = (await manager.CreateAsync(CountryEntity.Create(Guid.NewGuid(), "Iraq"))).Value;
+            Assert.True((await manager.UpdateAsync(iraq, "Republic of Iraq")).IsSuccess);
+            Assert.Equal(Guid.Empty, Published<CountryUpdatedLocalEto>()[^1].TenantId);
+        }
     }
 
     [Fact]
@@ -94,6 +102,14 @@ public class PlacesTests : AdminpanelTestBase
         Assert.Single(cities);
         Assert.Equal(2, (await manager.GetAllByCountryIdAsync(CountryA)).Value.Count(x => x.Country.CountryName == "Syrian Arab Republic"));
         Assert.Equal(("Irbid", "Jordan"), ((await manager.GetAsync(CityB)).Value.State.StateName, (await manager.GetAsync(CityB)).Value.Country.CountryName));
+
+        // A host user, with no current tenant, updates a host city.
+        using (ChangeTenant(null))
+        {
+            var mosul = (await manager.CreateAsync(CityEntity.Create(Guid.NewGuid(), "Mosul", StateA, "Nineveh", CountryA, "Iraq"))).Value;
+            Assert.True((await manager.UpdateAsync(mosul, "Al Mosul")).IsSuccess);
+            Assert.Equal(Guid.Empty, Published<CityUpdatedLocalEto>()[^1].TenantId);
+        }
     }
 
     [Fact]

@@ -27,6 +27,9 @@ public class DbLocalizationResourceContributor : ILocalizationResourceContributo
 
     public LocalizedString GetOrNull(string cultureName, string name)
     {
+        if (_dictionaries == null)
+            Task.Run(() => FillAsync(cultureName, new Dictionary<string, LocalizedString>())).GetAwaiter().GetResult();
+
         return _dictionaries?.GetValueOrDefault(cultureName)
             ?.GetValueOrDefault(name);
     }
