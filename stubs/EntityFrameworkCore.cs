@@ -216,10 +216,21 @@ public class EfCoreRepository<TDbContext, TEntity, TKey>(IDbContextProvider<TDbC
         return saved;
     }
 
+    /// <summary>Stores all the entities or none: on a failure, as a rolled-back unit of work, none stay added.</summary>
     public virtual async Task InsertManyAsync(IEnumerable<TEntity> entities, bool autoSave = false, CancellationToken cancellationToken = default)
     {
-        await (await GetDbSetAsync()).AddRangeAsync(entities, cancellationToken);
-        await SaveAsync(cancellationToken);
+        try
+        {
+            await (await GetDbSetAsync()).AddRangeAsync(entities, cancellationToken);
+            await SaveAsync(cancellationToken);
+        }
+        catch
+        {
+            // Every other write is saved at once, so the entries still added are this insert's.
+            (await GetDbContextAsync()).ChangeTracker.Entries().Where(e => e.State == EntityState.Added).ToList()
+                .ForEach(e => e.State = EntityState.Detached);
+            throw;
+        }
     }
 
     public virtual async Task<TEntity> UpdateAsync(TEntity entity, bool autoSave = false, CancellationToken cancellationToken = default)

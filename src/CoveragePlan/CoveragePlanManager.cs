@@ -242,8 +242,7 @@ public class CoveragePlanManager : DomainService, ICoveragePlanManager
         // d. Update coverage plan's properties
         entity.Code = args.Code ?? entity.Code;
         entity.Name = args.Name ?? entity.Name;
-        // A null Active keeps the current value. The boolean log above may still have recorded a
-        // Deactivation for it.
+        // A null Active keeps the current value.
         entity.Active = args.Active ?? entity.Active;
         entity.IsDefault = args.IsDefault ?? entity.IsDefault;
         entity.LockSynchronization = args.LockSynchronization ?? entity.LockSynchronization;
@@ -657,9 +656,9 @@ public class CoveragePlanManager : DomainService, ICoveragePlanManager
                 // The plan's copy holds the id under its own name (Currency.CurrencyId), the args under Id.
                 : entity.GetType().GetProperty(propertyName)?.GetValue(entity)?.GetType().GetProperty(nestedPropertyName == "Id" ? propertyName + "Id" : nestedPropertyName)?.GetValue(entity.GetType().GetProperty(propertyName)?.GetValue(entity))?.ToString() ?? string.Empty;
 
-            // The args side is read the same way. A property left null in args reads as an empty
-            // string. So when an entity that has a value receives a null arg, a change to empty is
-            // logged, even though the update code keeps the entity value for most of these fields.
+            // A property left null in args keeps the entity value, so it logs nothing, except the
+            // three price lists, which a null clears. The args side is read the same way as above.
+            if (args.GetType().GetProperty(propertyName)?.GetValue(args) == null && !propertyName.EndsWith("CoveragePlan")) continue;
             var newValue = nestedPropertyName == null
                 ? args.GetType().GetProperty(propertyName)?.GetValue(args)?.ToString() ?? string.Empty
                 : args.GetType().GetProperty(propertyName)?.GetValue(args)?.GetType().GetProperty(nestedPropertyName)?.GetValue(args.GetType().GetProperty(propertyName)?.GetValue(args))?.ToString() ?? string.Empty;
@@ -717,11 +716,9 @@ public class CoveragePlanManager : DomainService, ICoveragePlanManager
             var oldValue = entity.GetType().GetProperty(propertyName)?.GetValue(entity)?.ToString();
             var newValue = args.GetType().GetProperty(propertyName)?.GetValue(args)?.ToString();
 
-            if (oldValue != newValue)
+            // A null argument keeps the current value, so it logs nothing.
+            if (newValue != null && oldValue != newValue)
             {
-                // A value that is missing or cannot be parsed counts as false here. So an Active
-                // argument left null on an active plan differs from "True", and a Deactivation
-                // entry is produced.
                 var newValueBoolean = bool.TryParse(newValue, out var result) && result;
 
                 if (propertyDefinitions[propertyName].TryGetValue(newValueBoolean, out var action))

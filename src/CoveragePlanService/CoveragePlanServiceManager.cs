@@ -132,9 +132,17 @@ public class CoveragePlanServiceManager : DomainService, ICoveragePlanServiceMan
 
             // This is a replace-all: the plan's current services are removed first and the given
             // list is inserted in their place. The given list must therefore hold the plan's
-            // complete intended set.
+            // complete intended set. If the insert throws, the old services are put back.
             await Repository.BulkDeleteAsync(coveragePlanServices);
-            await Repository.BulkInsertAsync(entities);
+            try
+            {
+                await Repository.BulkInsertAsync(entities);
+            }
+            catch
+            {
+                await Repository.BulkInsertAsync(coveragePlanServices);
+                throw;
+            }
             await CoveragePlanServiceActionDoneLocalEventAsync(coveragePlanId, ToCoveragePlanLogActionEnum(action));
             return Result.Ok();
         }
@@ -281,7 +289,7 @@ public class CoveragePlanServiceManager : DomainService, ICoveragePlanServiceMan
                 var action = propertyToActionMapping[property];
                 updatedLogs.Add(new CoveragePlanServiceActionDoneEto
                 {
-                    TenantId = CurrentTenant.Id.Value,
+                    TenantId = CurrentTenant.Id ?? Guid.Empty,
                     LogType = LogTypeEnum.Manual,
                     CreationTime = DateTime.UtcNow,
                     CreatorId = CurrentUser.Id ?? Guid.Empty,
@@ -725,7 +733,7 @@ public class CoveragePlanServiceManager : DomainService, ICoveragePlanServiceMan
                 var action = propertyToActionMapping[property];
                 updatedLogs.Add(new CoveragePlanServiceActionDoneEto
                 {
-                    TenantId = CurrentTenant.Id.Value,
+                    TenantId = CurrentTenant.Id ?? Guid.Empty,
                     LogType = LogTypeEnum.Manual,
                     CreationTime = DateTime.UtcNow,
                     CreatorId = CurrentUser.Id ?? Guid.Empty,
@@ -776,7 +784,7 @@ public class CoveragePlanServiceManager : DomainService, ICoveragePlanServiceMan
     {
         return action switch
         {
-            CoveragePlanServiceAction.Insert => CoveragePlanLogActionEnum.ManyServicesPriceUpdated,
+            CoveragePlanServiceAction.Insert => CoveragePlanLogActionEnum.ManyServicesAdded,
             CoveragePlanServiceAction.InsertOrUpdate => CoveragePlanLogActionEnum.ManyServicesChanged,
             CoveragePlanServiceAction.Update => CoveragePlanLogActionEnum.ManyServicesUpdated,
             _ => throw new ArgumentOutOfRangeException(nameof(action), $"Not expected action value: {action}"),
@@ -787,7 +795,7 @@ public class CoveragePlanServiceManager : DomainService, ICoveragePlanServiceMan
     {
         await LocalEventBus.PublishAsync(new CoveragePlanServiceActionDoneEto()
         {
-            TenantId = CurrentTenant.Id.Value,
+            TenantId = CurrentTenant.Id ?? Guid.Empty,
             CoveragePlanId = coveragePlanId,
             Action = action,
             CreatorId = CurrentUser.Id ?? Guid.Empty,

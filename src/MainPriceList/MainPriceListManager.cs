@@ -257,7 +257,7 @@ namespace gardenor.lims.adminpanel.MainPriceList
         {
             await LocalEventBus.PublishAsync(new MainPriceListUpdatedLocalEto
             {
-                TenantId = CurrentTenant.Id!.Value,
+                TenantId = CurrentTenant.Id ?? Guid.Empty,
                 MainPriceListId = entity.Id,
                 MainPriceListCode = entity.Code,
                 MainPriceListName = entity.Name,
@@ -287,7 +287,7 @@ namespace gardenor.lims.adminpanel.MainPriceList
         {
             await LocalEventBus.PublishAsync(new MainPriceListDeletedLocalEto
             {
-                TenantId = CurrentTenant.Id!.Value,
+                TenantId = CurrentTenant.Id ?? Guid.Empty,
                 MainPriceListId = id,
                 CurrentUser = CurrentUser.ToCustomCurrentUser()
             }

@@ -111,10 +111,18 @@ public class MainPriceListServiceManager : DomainService, IMainPriceListServiceM
                 .Where(x => x.MainPriceList.Id == mainPriceListId)
                 .ToList();
             // The old rows are deleted before the new ones are inserted, so the same
-            // list-and-service pairs can be loaded again without clashing with the old rows;
-            // nothing here rolls back the delete if the insert throws.
+            // list-and-service pairs can be loaded again without clashing with the old rows; if
+            // the insert throws, the old rows are put back.
             await MainPriceListServiceRepository.BulkDeleteAsync(mainPriceListServices);
-            await MainPriceListServiceRepository.BulkInsertAsync(entities);
+            try
+            {
+                await MainPriceListServiceRepository.BulkInsertAsync(entities);
+            }
+            catch
+            {
+                await MainPriceListServiceRepository.BulkInsertAsync(mainPriceListServices);
+                throw;
+            }
             await MainPriceListServiceActionDoneLocalEventAsync(mainPriceListId, MainPriceListLogActionEnum.Upload);
             await PublishMainPriceListServicePriceUploadedEventAsync(mainPriceListId);
             return Result.Ok();
@@ -217,9 +225,8 @@ public class MainPriceListServiceManager : DomainService, IMainPriceListServiceM
             await MainPriceListServiceRepository.DeleteMainPriceListsServiceAsync(serviceId);
             foreach (var mainPriceListId in mainPriceListIds)
             {
-                // Every price list's audit entry carries the first matching row, so its old price
-                // comes from that row rather than from each list's own row.
-                await MainPriceListServiceActionDoneLocalEventAsync(mainPriceListId, MainPriceListLogActionEnum.Delete, entities.FirstOrDefault());
+                // Each price list's audit entry carries that list's own row and old price.
+                await MainPriceListServiceActionDoneLocalEventAsync(mainPriceListId, MainPriceListLogActionEnum.Delete, entities.First(x => x.MainPriceList.Id == mainPriceListId));
                 await MainPriceListServiceRemovedLocalEventAsync(serviceId, mainPriceListId);
             }
         }
@@ -244,7 +251,7 @@ public class MainPriceListServiceManager : DomainService, IMainPriceListServiceM
 
         await LocalEventBus.PublishAsync(new MainPriceListServiceAddedLocalEto
         {
-            TenantId = (Guid)CurrentTenant.Id,
+            TenantId = CurrentTenant.Id ?? Guid.Empty,
             MainPriceListId = entity.MainPriceList.Id,
             ServiceId = entity.Service.Id,
             ServiceCode = entity.Service.Code,
@@ -268,7 +275,7 @@ public class MainPriceListServiceManager : DomainService, IMainPriceListServiceM
     {
         await LocalEventBus.PublishAsync(new MainPriceListServiceRemovedLocalEto
         {
-            TenantId = (Guid)CurrentTenant.Id,
+            TenantId = CurrentTenant.Id ?? Guid.Empty,
             MainPriceListId = mainPriceListId,
             ServiceId = serviceId,
             CurrentUser = CurrentUser.ToCustomCurrentUser()
@@ -294,7 +301,7 @@ public class MainPriceListServiceManager : DomainService, IMainPriceListServiceM
     {
         await LocalEventBus.PublishAsync(new MainPriceListServicesUploadedLocalEto
         {
-            TenantId = (Guid)CurrentTenant.Id,
+            TenantId = CurrentTenant.Id ?? Guid.Empty,
             MainPriceListId = mainPriceListId,
             CurrentUser = CurrentUser.ToCustomCurrentUser()
         });
@@ -306,7 +313,7 @@ public class MainPriceListServiceManager : DomainService, IMainPriceListServiceM
     {
         await LocalEventBus.PublishAsync(new MainPriceListRaiseAppliedLocalEto
         {
-            TenantId = (Guid)CurrentTenant.Id,
+            TenantId = CurrentTenant.Id ?? Guid.Empty,
             MainPriceListId = mainPriceListId,
             RaisePercentage = raisePercentage,
             CurrentUser = CurrentUser.ToCustomCurrentUser()
@@ -318,7 +325,7 @@ public class MainPriceListServiceManager : DomainService, IMainPriceListServiceM
     {
         await LocalEventBus.PublishAsync(new MainPriceListDiscountAppliedLocalEto
         {
-            TenantId = (Guid)CurrentTenant.Id,
+            TenantId = CurrentTenant.Id ?? Guid.Empty,
             MainPriceListId = mainPriceListId,
             DiscountPercentage = discountPercentage,
             CurrentUser = CurrentUser.ToCustomCurrentUser()
@@ -341,7 +348,7 @@ public class MainPriceListServiceManager : DomainService, IMainPriceListServiceM
     {
         await LocalEventBus.PublishAsync(new MainPriceListServiceActionDoneEto
         {
-            TenantId = (Guid)CurrentTenant.Id,
+            TenantId = CurrentTenant.Id ?? Guid.Empty,
             MainPriceListId = mainPriceListId,
             Action = action,
             CreatorId = CurrentUser.Id ?? Guid.Empty,

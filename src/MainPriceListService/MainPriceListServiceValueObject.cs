@@ -38,16 +38,13 @@ namespace gardenor.lims.adminpanel.MainPriceListService
             return entity;
         }
 
-        /// <summary>
-        /// ServiceType is not yielded here, so two services that differ only in ServiceType compare
-        /// equal.
-        /// </summary>
         protected override IEnumerable<object> GetAtomicValues()
         {
             yield return Id;
             yield return HISCode;
             yield return Code;
             yield return Name;
+            yield return ServiceType;
             yield return Taxable;
             yield return Discountable;
             yield return PreAuthorization;

@@ -179,9 +179,9 @@ public class ServiceManager : DomainService, IServiceManager
       entity.AddQuestions(args.Questions!.Select(x => ServiceQuestionsValueObject.Create(entity.Id, x.QuestionId, x.QuestionName)).ToList());
     }
 
-    // Child services are kept only when the service is a profile and at least one child is given;
-    // otherwise any existing children are removed.
-    if (args is { IsProfile: true, ChildServices.Count: > 0 })
+    // Child services are kept only when the service, after the merge above, is a profile and at
+    // least one child is given; otherwise any existing children are removed.
+    if (entity.IsProfile && args is { ChildServices.Count: > 0 })
     {
       entity.AddChildServices(args.ChildServices!.Select(x => ServiceChildServiceValueObject.Create(entity.Id, x.ServiceId, x.ServiceName)).ToList());
     }
@@ -287,10 +287,10 @@ public class ServiceManager : DomainService, IServiceManager
   private async Task PublishServiceUpdatedLocalEventAsync(A entity)
   {
     // The second argument of true publishes the event when the unit of work completes.
-    // CurrentTenant.Id must be set, otherwise .Value throws.
+    // A host user, with no current tenant, publishes an empty tenant id.
     await LocalEventBus.PublishAsync(new A3()
     {
-      TenantId = this.CurrentTenant.Id!.Value,
+      TenantId = this.CurrentTenant.Id ?? Guid.Empty,
       ServiceId = entity.Id,
       ServiceCode = entity.Code,
       ServiceHISCode = entity.HISCode,
@@ -313,7 +313,7 @@ public class ServiceManager : DomainService, IServiceManager
   {
     await LocalEventBus.PublishAsync(new A4()
     {
-      TenantId = this.CurrentTenant.Id!.Value,
+      TenantId = this.CurrentTenant.Id ?? Guid.Empty,
       ServiceId = id,
       ServiceName = name,
       CurrentUser = this.CurrentUser.ToCustomCurrentUser()

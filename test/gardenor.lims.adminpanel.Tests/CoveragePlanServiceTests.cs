@@ -99,6 +99,10 @@ public class CoveragePlanServiceTests : AdminpanelTestBase
         Assert.Equal(5, logs.Skip(6).Count(x => x.CoveragePlanId == Gold));
         Assert.Equal(CoveragePlanLogActionEnum.ServiceTaxableUpdated, Assert.Single(logs, x => x.CoveragePlanId == Silver).Action);
         Assert.Equal([locked.Id, listed.Id, unlocked.Id], Published<CoveragePlanServiceUpdatedEto>().Select(x => x.CoveragePlanServiceId));
+
+        // A host user, with no current tenant, updates a host plan's service.
+        using (ChangeTenant(null))
+            Assert.True((await Manager.UpdateAsync((await Manager.CreateAsync(Row(Gold, Cbc, 1, locked: true))).Value, Update())).IsSuccess);
     }
 
     [Fact]
@@ -175,5 +179,16 @@ public class CoveragePlanServiceTests : AdminpanelTestBase
         esr.SetServicePrice(3);
         Assert.True((await Manager.UpdateManyCoveragePlanServicesAsync(Gold, [esr], CoveragePlanServiceAction.Update)).IsSuccess);
         Assert.Equal([(Esr, 3m)], Stored().Select(x => (x.Service.Id, x.ServicePrice)));
+
+        // An insert logs the services added; one that cannot be stored, here with one row id twice, leaves the plan as it was.
+        Assert.True((await Manager.UpdateManyCoveragePlanServicesAsync(Gold, [Row(Gold, Cbc, 4)], CoveragePlanServiceAction.Insert)).IsSuccess);
+        Assert.Equal(CoveragePlanLogActionEnum.ManyServicesAdded, Logged()[^1]);
+        var twice = Args(Gold, Esr, 5);
+        Assert.True((await Manager.UpdateManyCoveragePlanServicesAsync(Gold, [CoveragePlanServiceEntity.Create(twice), CoveragePlanServiceEntity.Create(twice)], CoveragePlanServiceAction.Insert)).IsFailed);
+        Assert.Equal([(Cbc, 4m)], Stored().Select(x => (x.Service.Id, x.ServicePrice)));
+
+        // A host user, with no current tenant, replaces a host plan's services.
+        using (ChangeTenant(null))
+            Assert.True((await Manager.UpdateManyCoveragePlanServicesAsync(Gold, [Row(Gold, Cbc, 6)], CoveragePlanServiceAction.Insert)).IsSuccess);
     }
 }

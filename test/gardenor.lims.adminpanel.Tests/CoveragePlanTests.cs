@@ -77,6 +77,10 @@ public class CoveragePlanTests : AdminpanelTestBase
         Assert.Equal((Pound.ToString(), dollar.ToString()), (logs[2].OldValue, logs[2].UpdatedValue));
         Assert.Equal(("10%", "20%"), (logs[3].OldValue, logs[3].UpdatedValue));
         Assert.Equal(gold.Id, Assert.Single(Published<CoveragePlanUpdatedEto>()).CoveragePlanId);
+
+        // Fields left null, Active among them, keep their values and log nothing.
+        Assert.True((await Manager.UpdateAsync(gold, new UpdateCoveragePlanArgs { Name = "Gold Max", ParentCoveragePlan = PriceList(Cash, 20), ComplementaryCoveragePlan = PriceList(Cash, 5) })).IsSuccess);
+        Assert.Equal(logs.Select(x => x.Action).Append(CoveragePlanLogActionEnum.NameChanged).Order(), Stored(gold.Id).CoveragePlanLogs.Select(x => x.Action).Order());
     }
 
     [Fact]

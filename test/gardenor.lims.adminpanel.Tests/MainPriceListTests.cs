@@ -23,10 +23,10 @@ public class MainPriceListTests : AdminpanelTestBase
         Id = Guid.NewGuid(), Code = code, Name = name, ActiveStatus = true
     });
 
-    private static MainPriceListServiceEntity NewRow(Guid listId, Guid serviceId, string serviceName, decimal price) =>
+    private static MainPriceListServiceEntity NewRow(Guid listId, Guid serviceId, string serviceName, decimal price, Guid? id = null) =>
         MainPriceListServiceEntity.Create(new CreateMainPriceListServiceArgs
         {
-            Id = Guid.NewGuid(), ServicePrice = price,
+            Id = id ?? Guid.NewGuid(), ServicePrice = price,
             MainPriceList = new() { Id = listId, Code = "P" + listId, Name = "List", ActiveStatus = true },
             Service = new() { Id = serviceId, Code = serviceName, HISCode = "H" + serviceName, Name = serviceName, IsActive = true }
         });
@@ -62,6 +62,15 @@ public class MainPriceListTests : AdminpanelTestBase
         var missing = await Assert.ThrowsAsync<BusinessException>(() => Lists.DeleteAsync(cash.Id));
         Assert.Equal(($"Main Price List '{cash.Id}' was not found.", "ErrorCode:Adminpanel:414"), (missing.Message, missing.Code));
         Assert.Equal(insurance.Id, Assert.Single(await Lists.GetQueryableAsync()).Id);
+
+        // A host user, with no current tenant, updates and deletes a host list.
+        using (ChangeTenant(null))
+        {
+            var host = (await Lists.CreateAsync(NewList("H1", "Host"))).Value;
+            Assert.True((await Lists.UpdateAsync(host, "Host 2")).IsSuccess);
+            await Lists.DeleteAsync(host.Id);
+            Assert.Equal(Guid.Empty, Published<MainPriceListDeletedLocalEto>()[^1].TenantId);
+        }
     }
 
     [Fact]
@@ -122,6 +131,10 @@ public class MainPriceListTests : AdminpanelTestBase
         Assert.True((await Rows.UpdateManyMainPriceServicesAsync(Cash, [NewRow(Cash, Cbc, "CBC", 1), NewRow(Cash, Esr, "ESR", 2)])).IsSuccess);
         Assert.Equal([1m, 2m], await PricesOf(Cash));
         Assert.Single(Published<MainPriceListServicesUploadedLocalEto>());
+        // An upload that cannot be stored, here with one row id twice, leaves the list as it was.
+        var id = Guid.NewGuid();
+        Assert.True((await Rows.UpdateManyMainPriceServicesAsync(Cash, [NewRow(Cash, Cbc, "CBC", 5, id), NewRow(Cash, Esr, "ESR", 6, id)])).IsFailed);
+        Assert.Equal([1m, 2m], await PricesOf(Cash));
 
         Assert.True((await Rows.UpdateMainPriceListsServiceAsync(new() { Id = Cbc, Code = "CBC", Name = "Blood count" })).IsSuccess);
         Assert.Equal(2, (await Rows.GetQueryableAsync()).Count(x => x.Service.Name == "Blood count"));
@@ -138,6 +151,11 @@ public class MainPriceListTests : AdminpanelTestBase
         var removals = Published<MainPriceListServiceActionDoneEto>().Where(x => x.Action == MainPriceListLogActionEnum.Delete).ToList();
         Assert.Equal(3, removals.Count);
         Assert.All(removals.Skip(1), x => Assert.Equal("Blood count", x.ServiceName));
+        Assert.Equal([(Cash, 1m), (Insurance, 300m)], removals.Skip(1).Select(x => (x.MainPriceListId, x.ServiceOldPrice)).OrderBy(x => x.ServiceOldPrice));
         Assert.Equal([Esr, Cbc, Cbc], Published<MainPriceListServiceRemovedLocalEto>().Select(x => x.ServiceId));
+
+        // A host user, with no current tenant, uploads a host list's services.
+        using (ChangeTenant(null))
+            Assert.True((await Rows.UpdateManyMainPriceServicesAsync(Cash, [NewRow(Cash, Cbc, "CBC", 1)])).IsSuccess);
     }
 }

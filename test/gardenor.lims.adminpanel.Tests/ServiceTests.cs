@@ -51,12 +51,24 @@ public class ServiceTests : AdminpanelTestBase
         Assert.Empty(updated.Value.Questions);
         var updatedEvent = Assert.Single(Published<ServiceUpdatedLocalEto>());
         Assert.Equal(("Blood count", "S1", true, TenantA), (updatedEvent.ServiceName, updatedEvent.ServiceCode, updatedEvent.Taxable, updatedEvent.TenantId));
+        // A profile takes the children given when the update leaves its profile flag unset.
+        Assert.Equal(["Blood count"], (await Manager.UpdateAsync(panel, new() { ChildServices = [new() { ServiceId = cbc.Id, ServiceName = "Blood count" }] }))
+            .Value.ChildService.Select(x => x.ServiceName));
 
         await Manager.DeleteAsync(esr.Id);
         Assert.Equal("ESR", Assert.Single(Published<ServiceDeletedLocalEto>()).ServiceName);
         var missing = await Assert.ThrowsAsync<BusinessException>(() => Manager.DeleteAsync(esr.Id));
         Assert.Equal(($"Service '{esr.Id}' was not found.", "ErrorCode:Adminpanel:414"), (missing.Message, missing.Code));
         Assert.Equal(2, (await Manager.GetQueryableAsync()).Count());
+
+        // A host user, with no current tenant, updates and deletes a host service.
+        using (ChangeTenant(null))
+        {
+            var host = (await Manager.CreateAsync(New("H1", "Host"))).Value;
+            Assert.True((await Manager.UpdateAsync(host, new() { Name = "Host 2" })).IsSuccess);
+            await Manager.DeleteAsync(host.Id);
+            Assert.Equal(Guid.Empty, Published<ServiceDeletedLocalEto>()[^1].TenantId);
+        }
     }
 
     [Fact]
