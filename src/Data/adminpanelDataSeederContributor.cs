@@ -454,8 +454,8 @@ public class adminpanelDataSeederContributor(
 
     private async Task MainPriceListAsync()
     {
-        // The price list is only inserted when no list named "System Default" exists.
-        // MainPriceListId, name and code are set only on that insert path.
+        // The price list is only inserted when no list named "System Default" exists; otherwise the
+        // existing one is loaded. Either way its Id, name and code are kept for the coverage plan.
         if (!await MainPriceListRepository.AnyAsync(x => x.Name.Equals("System Default")))
         {
             // The price list code gets a suffix from 1 to 999 padded to three digits, for example
@@ -470,6 +470,14 @@ public class adminpanelDataSeederContributor(
             }))).Id;
             MainPriceListName = "System Default";
             MainPriceListCode = $"Def{randomNumber:D3}";
+        }
+        else
+        {
+            var mainPriceList = await MainPriceListRepository.FirstOrDefaultAsync(x => x.Name.Equals("System Default"));
+
+            MainPriceListId = mainPriceList.Id;
+            MainPriceListName = mainPriceList.Name;
+            MainPriceListCode = mainPriceList.Code;
         }
     }
 
@@ -595,7 +603,7 @@ public class adminpanelDataSeederContributor(
         {
             // Cairo
             var state = await StateRepository.InsertAsync(
-                StateEntity.Create(GuidGenerator.Create(), "Cairo", CountryId, "Egypt")
+                StateEntity.Create(GuidGenerator.Create(), "Cairo", CountryId, CountryName)
             );
 
             StateId = state.Id;
@@ -610,7 +618,7 @@ public class adminpanelDataSeederContributor(
             if (state == null)
             {
                 state = await StateRepository.InsertAsync(
-                    StateEntity.Create(GuidGenerator.Create(), "Cairo", CountryId, "Egypt")
+                    StateEntity.Create(GuidGenerator.Create(), "Cairo", CountryId, CountryName)
                 );
 
             }
@@ -626,7 +634,7 @@ public class adminpanelDataSeederContributor(
         {
             // Cairo
             var city = await CityRepository.InsertAsync(
-                CityEntity.Create(GuidGenerator.Create(), "Cairo", StateId, "Cairo", CountryId, "Egypt")
+                CityEntity.Create(GuidGenerator.Create(), "Cairo", StateId, StateName, CountryId, CountryName)
             );
 
             CityId = city.Id;
@@ -641,7 +649,7 @@ public class adminpanelDataSeederContributor(
             if (city == null)
             {
                 city = await CityRepository.InsertAsync(
-                    CityEntity.Create(GuidGenerator.Create(), "Cairo", StateId, "Cairo", CountryId, "Egypt")
+                    CityEntity.Create(GuidGenerator.Create(), "Cairo", StateId, StateName, CountryId, CountryName)
                 );
                 CityId = city.Id;
             }
@@ -656,7 +664,7 @@ public class adminpanelDataSeederContributor(
         {
             // Cairo
             var region = await RegionRepository.InsertAsync(
-                RegionEntity.Create(GuidGenerator.Create(), "Cairo", CityId, "Cairo", StateId, "Cairo", CountryId, "Egypt")
+                RegionEntity.Create(GuidGenerator.Create(), "Cairo", CityId, CityName, StateId, StateName, CountryId, CountryName)
             );
 
             RegionId = region.Id;
@@ -664,14 +672,14 @@ public class adminpanelDataSeederContributor(
         }
         else
         {
-            // Reuses an existing region matched on the chosen state's Id, and inserts the default
+            // Reuses an existing region matched on the chosen city's Id, and inserts the default
             // region when no match is found.
-            var region = await RegionRepository.FirstOrDefaultAsync(x => x.State.StateId == StateId);
+            var region = await RegionRepository.FirstOrDefaultAsync(x => x.City.CityId == CityId);
 
             if (region == null)
             {
                 region = await RegionRepository.InsertAsync(
-                    RegionEntity.Create(GuidGenerator.Create(), "Cairo", CityId, "Cairo", StateId, "Cairo", CountryId, "Egypt")
+                    RegionEntity.Create(GuidGenerator.Create(), "Cairo", CityId, CityName, StateId, StateName, CountryId, CountryName)
                 );
 
             }

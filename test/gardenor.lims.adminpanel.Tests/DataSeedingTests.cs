@@ -5,8 +5,11 @@ using gardenor.lims.adminpanel.Currency;
 using gardenor.lims.adminpanel.Data;
 using gardenor.lims.adminpanel.EnumEntity;
 using gardenor.lims.adminpanel.Enums;
+using gardenor.lims.adminpanel.Args.MainPriceList;
 using gardenor.lims.adminpanel.InsuranceProvider;
+using gardenor.lims.adminpanel.MainPriceList;
 using gardenor.lims.adminpanel.Region;
+using gardenor.lims.adminpanel.State;
 using Microsoft.Extensions.DependencyInjection;
 using Volo.Abp.Data;
 using Volo.Abp.Domain.Repositories;
@@ -55,6 +58,30 @@ public class DataSeedingTests : AdminpanelTestBase
             Assert.StartsWith("Def", plan.ParentCoveragePlan.PriceListCode);
             var admin = Assert.Single(await ListAsync<IdentityRole>(), r => r.Name == "admin");
             Assert.Equal("admin,doctor", admin.GetProperty<string>("ChangesOnOtherRolePermissions"));
+        }
+    }
+
+    [Fact]
+    public async Task Seeding_builds_on_the_first_country_and_the_default_price_list_already_stored()
+    {
+        var jordan = CountryEntity.Create(Guid.NewGuid(), "Jordan");
+        var list = MainPriceListEntity.Create(new CreateMainPriceListArgs { Id = Guid.NewGuid(), Name = "System Default", Code = "L1", ActiveStatus = true });
+        await GetRequiredService<IGlabUserDataSeeder>().SeedAsync("admin@lab.test", "1q2w3E*", TenantA);
+        using (ChangeTenant(TenantA))
+        {
+            await GetRequiredService<IRepository<CountryEntity>>().InsertAsync(jordan);
+            await GetRequiredService<IRepository<StateEntity>>().InsertAsync(StateEntity.Create(Guid.NewGuid(), "Damascus", Guid.NewGuid(), "Syria"));
+            await GetRequiredService<IRepository<MainPriceListEntity>>().InsertAsync(list);
+        }
+
+        await GetRequiredService<IDataSeeder>().SeedAsync(new DataSeedContext(TenantA));
+
+        using (ChangeTenant(TenantA))
+        {
+            Assert.Equal("Jordan", Assert.Single(await ListAsync<StateEntity>(), x => x.Country.CountryId == jordan.Id).Country.CountryName);
+            Assert.Equal("Jordan", Assert.Single(await ListAsync<RegionEntity>()).Country.CountryName);
+            var plan = Assert.Single(await ListAsync<CoveragePlanEntity>()).ParentCoveragePlan;
+            Assert.Equal((list.Id, "L1"), (plan.PriceListId, plan.PriceListCode));
         }
     }
 }
