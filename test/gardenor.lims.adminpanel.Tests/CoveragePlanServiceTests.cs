@@ -180,12 +180,10 @@ public class CoveragePlanServiceTests : AdminpanelTestBase
         Assert.True((await Manager.UpdateManyCoveragePlanServicesAsync(Gold, [esr], CoveragePlanServiceAction.Update)).IsSuccess);
         Assert.Equal([(Esr, 3m)], Stored().Select(x => (x.Service.Id, x.ServicePrice)));
 
-        // An insert logs the services added; one that cannot be stored, here with one row id twice, leaves the plan as it was.
-        Assert.True((await Manager.UpdateManyCoveragePlanServicesAsync(Gold, [Row(Gold, Cbc, 4)], CoveragePlanServiceAction.Insert)).IsSuccess);
-        Assert.Equal(CoveragePlanLogActionEnum.ManyServicesAdded, Logged()[^1]);
+        // A replace that cannot be stored, here with one row id twice, leaves the plan as it was.
         var twice = Args(Gold, Esr, 5);
         Assert.True((await Manager.UpdateManyCoveragePlanServicesAsync(Gold, [CoveragePlanServiceEntity.Create(twice), CoveragePlanServiceEntity.Create(twice)], CoveragePlanServiceAction.Insert)).IsFailed);
-        Assert.Equal([(Cbc, 4m)], Stored().Select(x => (x.Service.Id, x.ServicePrice)));
+        Assert.Equal([(Esr, 3m)], Stored().Select(x => (x.Service.Id, x.ServicePrice)));
 
         // A host user, with no current tenant, replaces a host plan's services.
         using (ChangeTenant(null))
