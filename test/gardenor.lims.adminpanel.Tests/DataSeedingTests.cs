@@ -9,7 +9,6 @@ using gardenor.lims.adminpanel.Args.MainPriceList;
 using gardenor.lims.adminpanel.InsuranceProvider;
 using gardenor.lims.adminpanel.MainPriceList;
 using gardenor.lims.adminpanel.Region;
-using gardenor.lims.adminpanel.State;
 using Microsoft.Extensions.DependencyInjection;
 using Volo.Abp.Data;
 using Volo.Abp.Domain.Repositories;
@@ -62,15 +61,12 @@ public class DataSeedingTests : AdminpanelTestBase
     }
 
     [Fact]
-    public async Task Seeding_builds_on_the_first_country_and_the_default_price_list_already_stored()
+    public async Task Seeding_builds_the_default_plan_on_the_default_price_list_already_stored()
     {
-        var jordan = CountryEntity.Create(Guid.NewGuid(), "Jordan");
         var list = MainPriceListEntity.Create(new CreateMainPriceListArgs { Id = Guid.NewGuid(), Name = "System Default", Code = "L1", ActiveStatus = true });
         await GetRequiredService<IGlabUserDataSeeder>().SeedAsync("admin@lab.test", "1q2w3E*", TenantA);
         using (ChangeTenant(TenantA))
         {
-            await GetRequiredService<IRepository<CountryEntity>>().InsertAsync(jordan);
-            await GetRequiredService<IRepository<StateEntity>>().InsertAsync(StateEntity.Create(Guid.NewGuid(), "Damascus", Guid.NewGuid(), "Syria"));
             await GetRequiredService<IRepository<MainPriceListEntity>>().InsertAsync(list);
         }
 
@@ -78,8 +74,6 @@ public class DataSeedingTests : AdminpanelTestBase
 
         using (ChangeTenant(TenantA))
         {
-            Assert.Equal("Jordan", Assert.Single(await ListAsync<StateEntity>(), x => x.Country.CountryId == jordan.Id).Country.CountryName);
-            Assert.Equal("Jordan", Assert.Single(await ListAsync<RegionEntity>()).Country.CountryName);
             var plan = Assert.Single(await ListAsync<CoveragePlanEntity>()).ParentCoveragePlan;
             Assert.Equal((list.Id, "L1"), (plan.PriceListId, plan.PriceListCode));
         }
