@@ -12,11 +12,7 @@ using Volo.Abp.Domain.Repositories;
 using Volo.Abp.Domain.Services;
 using Volo.Abp.EventBus.Local;
 using Volo.Abp.Users;
-using A = gardenor.lims.adminpanel.Service.ServiceEntity;
-using A1 = gardenor.lims.ICurrentUserExtension;
-using A2 = gardenor.lims.adminpanel.Enums.ServiceTypeEnum;
-using A3 = gardenor.lims.adminpanel.LocalEventArgs.Service.ServiceUpdatedLocalEto;
-using A4 = gardenor.lims.adminpanel.LocalEventArgs.Service.ServiceDeletedLocalEto;
+using gardenor.lims.adminpanel.LocalEventArgs.Service;
 
 namespace gardenor.lims.adminpanel.Service;
 /// <summary>
@@ -46,7 +42,7 @@ public class ServiceManager : DomainService, IServiceManager
   /// Gets a Service Configuration based on Service Configuration Id
   /// </summary>
   /// <param name="id">Service Configuration Id</param>
-  public async Task<Result<A>> GetAsync(Guid id)
+  public async Task<Result<ServiceEntity>> GetAsync(Guid id)
   {
     return Result.Ok(await this.ServiceRepository.GetAsync(id, true));
   }
@@ -55,7 +51,7 @@ public class ServiceManager : DomainService, IServiceManager
   /// Gets a Service Configuration based on Service Configuration Code
   /// </summary>
   /// <param name="code">Service Configuration Code</param>
-  public async Task<Result<A>> GetByCodeAsync(string code)
+  public async Task<Result<ServiceEntity>> GetByCodeAsync(string code)
   {
     // Match ignores case and surrounding spaces, unlike the exact-match uniqueness checks used by
     // create and update. Returns Ok with a null value when nothing matches.
@@ -66,7 +62,7 @@ public class ServiceManager : DomainService, IServiceManager
   /// Creates a list of Service Configuration that matches a certain arguments
   /// </summary>
   /// <param name="args">Service Configuration Create For Filtered Query Arguments</param>
-  public async Task<Result<IQueryable<A>>> CreateFilteredQuery(ServiceCreateFilteredQueryArgs args)
+  public async Task<Result<IQueryable<ServiceEntity>>> CreateFilteredQuery(ServiceCreateFilteredQueryArgs args)
   {
     // Each filter applies only when its argument is set; with no arguments the query returns every
     // service. The query is not executed here.
@@ -95,7 +91,7 @@ public class ServiceManager : DomainService, IServiceManager
   /// <summary>
   /// Gets IQueryable of all Services.
   /// </summary>
-  public async Task<IQueryable<A>> GetQueryableAsync()
+  public async Task<IQueryable<ServiceEntity>> GetQueryableAsync()
   {
     return await this.ServiceRepository.GetQueryableAsync();
   }
@@ -117,7 +113,7 @@ public class ServiceManager : DomainService, IServiceManager
   /// Creates a Service
   /// </summary>
   /// <param name="entity">Service Configuration Entity</param>
-  public async Task<Result<A>> CreateAsync(A entity)
+  public async Task<Result<ServiceEntity>> CreateAsync(ServiceEntity entity)
   {
     // Checks run in order code, HIS code, name, and the first duplicate found is the only one
     // reported.
@@ -137,7 +133,7 @@ public class ServiceManager : DomainService, IServiceManager
   /// </summary>
   /// <param name="entity">Service Configuration Entity</param>
   /// <param name="args">Update Service Configuration Arguments</param>
-  public async Task<Result<A>> UpdateAsync(A entity, UpdateServiceArgs args)
+  public async Task<Result<ServiceEntity>> UpdateAsync(ServiceEntity entity, UpdateServiceArgs args)
   {
     // A null or unchanged value skips the check, so a service keeping its own code does not
     // collide with itself.
@@ -284,11 +280,11 @@ public class ServiceManager : DomainService, IServiceManager
     return name is not null && entityName != name && await IsNameExists(name);
   }
 
-  private async Task PublishServiceUpdatedLocalEventAsync(A entity)
+  private async Task PublishServiceUpdatedLocalEventAsync(ServiceEntity entity)
   {
     // The second argument of true publishes the event when the unit of work completes.
     // A host user, with no current tenant, publishes an empty tenant id.
-    await LocalEventBus.PublishAsync(new A3()
+    await LocalEventBus.PublishAsync(new ServiceUpdatedLocalEto()
     {
       TenantId = this.CurrentTenant.Id ?? Guid.Empty,
       ServiceId = entity.Id,
@@ -311,7 +307,7 @@ public class ServiceManager : DomainService, IServiceManager
 
   private async Task PublishServiceDeletedLocalEventAsync(Guid id, string name)
   {
-    await LocalEventBus.PublishAsync(new A4()
+    await LocalEventBus.PublishAsync(new ServiceDeletedLocalEto()
     {
       TenantId = this.CurrentTenant.Id ?? Guid.Empty,
       ServiceId = id,

@@ -1,6 +1,6 @@
 using System;
 using JetBrains.Annotations;
-using AuthenticationJwt = System.IdentityModel.Tokens.Jwt;
+using System.IdentityModel.Tokens.Jwt;
 using System.Linq;
 using System.Security.Claims;
 using System.Security.Principal;
@@ -46,7 +46,7 @@ public static class Helpers
         if (token.IsNullOrEmpty())
             return null;
 
-        var handler = new AuthenticationJwt.JwtSecurityTokenHandler();
+        var handler = new JwtSecurityTokenHandler();
 
         // Throws if the text is not a well-formed JWT.
         var jwtToken = handler.ReadJwtToken(token);
