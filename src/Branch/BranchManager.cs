@@ -69,12 +69,12 @@ namespace gardenor.lims.adminpanel.Branch
             // ValueGenerated is checked across every branch the repository returns, while the code
             // check below also filters on the current tenant. The code is only looked up when the
             // number itself is free.
-            var valueGeneratedFlag = await BranchRepository.AnyAsync(x => x.ValueGenerated == entity.ValueGenerated);
+            var alreadyExists = await BranchRepository.AnyAsync(x => x.ValueGenerated == entity.ValueGenerated);
 
-            if (!valueGeneratedFlag)
-                valueGeneratedFlag = await IsBranchCodeExists(entity.BranchCode);
+            if (!alreadyExists)
+                alreadyExists = await IsBranchCodeExists(entity.BranchCode);
 
-            if (valueGeneratedFlag)
+            if (alreadyExists)
                 return Result.Fail(Localizer["ErrorCode:Adminpanel:410", "Branch", $"code '{entity.BranchCode}'"]);
 
             // The name must be unique by exact, case-sensitive equality, and the lookup has no
@@ -280,7 +280,7 @@ namespace gardenor.lims.adminpanel.Branch
                         $"Id '{id}'"]);
             }
 
-            hisLocation.HISLocationName = hisLocationName; ;
+            hisLocation.HISLocationName = hisLocationName;
             hisLocation.Priority = priority ?? hisLocation.Priority;
 
             return Result.Ok(await BranchRepository.UpdateAsync(entity));
@@ -320,8 +320,8 @@ namespace gardenor.lims.adminpanel.Branch
                     {
                         // IsMatch succeeds on any partial match unless the pattern has its own
                         // anchors.
-                        var validationRegex = Regex.IsMatch(x.AdditionalInfoValue, x.ValidationRegex, RegexOptions.IgnoreCase);
-                        if (!validationRegex)
+                        var isValid = Regex.IsMatch(x.AdditionalInfoValue, x.ValidationRegex, RegexOptions.IgnoreCase);
+                        if (!isValid)
                         {
                             throw new UserFriendlyException(Localizer["ErrorCode:Adminpanel:413", x.AdditionalInfoTypeName], "ErrorCode:Adminpanel:413");
                         }
@@ -384,10 +384,10 @@ namespace gardenor.lims.adminpanel.Branch
 
             foreach (var entity in branchList)
             {
-                var userBranch = entity.BranchUsers.FirstOrDefault(x => x.UserId == userId);
-                if (userBranch != null)
+                var branchUser = entity.BranchUsers.FirstOrDefault(x => x.UserId == userId);
+                if (branchUser != null)
                 {
-                    entity.RemoveBranchUser(userBranch);
+                    entity.RemoveBranchUser(branchUser);
                 }
             }
         }
@@ -399,10 +399,10 @@ namespace gardenor.lims.adminpanel.Branch
         {
             // This is true only when a new name is given, differs from the current one, and is
             // already taken by another branch.
-            var valueGeneratedFlag = (name != null) && (entityName != name);
-            if (valueGeneratedFlag)
-                valueGeneratedFlag = (await IsBranchNameExistsAsync(name));
-            return valueGeneratedFlag;
+            var isNameTaken = (name != null) && (entityName != name);
+            if (isNameTaken)
+                isNameTaken = (await IsBranchNameExistsAsync(name));
+            return isNameTaken;
         }
 
         /// <summary>

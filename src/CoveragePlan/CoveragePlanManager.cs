@@ -536,16 +536,15 @@ public class CoveragePlanManager : DomainService, ICoveragePlanManager
     /// Gets all coveragePlans by Insurance Provider's id
     /// </summary>
     /// <param name="insuranceProviderId">Id of insuranceProvider</param>
-    /// <param name="insuranceProviderName">Text the coverage plan's name is filtered by</param>
+    /// <param name="coveragePlanName">Text the coverage plan's name is filtered by</param>
     /// <returns>IQueryable as CoveragePlans</returns>
-    public async Task<Result<IQueryable<CoveragePlanEntity>>> GetQueryableByInsuranceProviderIdAsync(Guid insuranceProviderId, string insuranceProviderName = null)
+    public async Task<Result<IQueryable<CoveragePlanEntity>>> GetQueryableByInsuranceProviderIdAsync(Guid insuranceProviderId, string coveragePlanName = null)
     {
-        // The name filter, despite the parameter's name, matches against the plan's Name. It trims
-        // and lowercases both sides and applies only when a value is passed. An empty string
-        // matches every plan of the provider.
+        // The name filter matches against the plan's Name. It trims and lowercases both sides and
+        // applies only when a value is passed. An empty string matches every plan of the provider.
         var query = (await Repository.GetQueryableAsync())
             .Where(x => x.InsuranceProvider.InsuranceProviderId == insuranceProviderId)
-            .WhereIf(insuranceProviderName != null, r => r.Name.Trim().ToLower().Contains(insuranceProviderName.Trim().ToLower()));
+            .WhereIf(coveragePlanName != null, r => r.Name.Trim().ToLower().Contains(coveragePlanName.Trim().ToLower()));
 
         return Result.Ok(query);
     }

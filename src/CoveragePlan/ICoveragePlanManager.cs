@@ -39,5 +39,5 @@ public interface ICoveragePlanManager : IDomainService
     Task DeleteAsync(Guid id);
     Task<Result> DeleteManyAsync(List<Guid> ids);
     Task<Result<IQueryable<CoveragePlanEntity>>> CreateFilteredQueryForLinkedRequirementsAsync(CoveragePlanCreateFilteredQueryArgs args);
-    Task<Result<IQueryable<CoveragePlanEntity>>> GetQueryableByInsuranceProviderIdAsync(Guid insuranceProviderId, string? coverageProviderName = null);
+    Task<Result<IQueryable<CoveragePlanEntity>>> GetQueryableByInsuranceProviderIdAsync(Guid insuranceProviderId, string? coveragePlanName = null);
 }

@@ -346,8 +346,8 @@ public class CoveragePlanServiceManager : DomainService, ICoveragePlanServiceMan
     public async Task<Result> DeleteManyAsync(Guid coveragePlanId, List<Guid> ids)
     {
         // Passes if at least one of the ids exists. The failure message lists all the ids given.
-        var existingEntities = await Repository.AnyAsync(a => ids.Contains(a.Id));
-        if (!existingEntities) return Result.Fail(Localizer["ErrorCode:Adminpanel:414", "Coverage Plan Service", string.Join(",", ids.Select(guid => guid.ToString()))]);
+        var anyEntityExists = await Repository.AnyAsync(a => ids.Contains(a.Id));
+        if (!anyEntityExists) return Result.Fail(Localizer["ErrorCode:Adminpanel:414", "Coverage Plan Service", string.Join(",", ids.Select(guid => guid.ToString()))]);
 
         await Repository.DeleteManyAsync(ids);
 
@@ -410,11 +410,11 @@ public class CoveragePlanServiceManager : DomainService, ICoveragePlanServiceMan
                                 .Distinct()
                                 .ToList();
 
-        foreach (var coveragePlan in coveragePlanServices)
+        foreach (var coveragePlanService in coveragePlanServices)
         {
             // For example, 200 discounted by 10% becomes 180, and with 80% coverage the insurer
             // pays 144 and the patient 36.
-            await UpdateServicePrices(coveragePlan, discountPercentage: discountPercentage);
+            await UpdateServicePrices(coveragePlanService, discountPercentage: discountPercentage);
         }
 
         await Repository.BulkUpdateAsync(coveragePlanServices.ToList());
@@ -606,8 +606,7 @@ public class CoveragePlanServiceManager : DomainService, ICoveragePlanServiceMan
     private decimal CalculateNewServiceDiscountedPrice(decimal newServicePrice, decimal discountPercentage)
     {
         // For example, 200 with a 15% discount gives 200 × 0.85 = 170.
-        var discountedPrice = newServicePrice * (1m - discountPercentage / 100.0m);
-        return discountedPrice;
+        return newServicePrice * (1m - discountPercentage / 100.0m);
     }
 
     /// <summary>

@@ -651,7 +651,6 @@ public class adminpanelDataSeederContributor(
                 city = await CityRepository.InsertAsync(
                     CityEntity.Create(GuidGenerator.Create(), "Cairo", StateId, StateName, CountryId, CountryName)
                 );
-                CityId = city.Id;
             }
             CityId = city.Id;
             CityName = city.CityName;
@@ -733,8 +732,8 @@ public class adminpanelDataSeederContributor(
         // The flag is a comma-separated list of role names stored as an extra property on the
         // admin role. When it is null, empty or whitespace, the list starts empty rather than
         // splitting into a single blank entry.
-        var assignedRolesObj = adminRole.GetProperty<string>("ChangesOnOtherRolePermissions");
-        var changesOnOtherRolePermissions = !assignedRolesObj.IsNullOrWhiteSpace() ? assignedRolesObj.Split(',').ToList() : Enumerable.Empty<string>().ToList();
+        var assignedRoles = adminRole.GetProperty<string>("ChangesOnOtherRolePermissions");
+        var changesOnOtherRolePermissions = !assignedRoles.IsNullOrWhiteSpace() ? assignedRoles.Split(',').ToList() : Enumerable.Empty<string>().ToList();
         // Only role names not already in the list are appended. Running the seeder again adds
         // nothing for roles already present, and newly created roles are picked up on the next
         // run. For example, "admin,doctor" with roles admin, doctor and lab becomes

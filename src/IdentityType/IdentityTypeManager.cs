@@ -23,7 +23,7 @@ public class IdentityTypeManager : DomainService
 	private readonly IRepository<IdentityTypeEntity, Guid> IdentityTypeRepository;
 
 	public IdentityTypeManager(
-		IRepository<IdentityTypeEntity, Guid> providerCategoryRepository,
+		IRepository<IdentityTypeEntity, Guid> identityTypeRepository,
 		IStringLocalizer<adminpanelResource> localizer,
 		ILocalEventBus localEventBus,
 		ICurrentUser currentUser
@@ -31,7 +31,7 @@ public class IdentityTypeManager : DomainService
 	{
 		Localizer = localizer;
 		LocalEventBus = localEventBus;
-		IdentityTypeRepository = providerCategoryRepository;
+		IdentityTypeRepository = identityTypeRepository;
 		CurrentUser = currentUser;
 	}
 

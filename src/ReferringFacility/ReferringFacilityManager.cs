@@ -22,9 +22,9 @@ public class ReferringFacilityManager : DomainService,IReferringFacilityManager,
     }
     public async Task<Result<ReferringFacilityEntity>> GetAsync(Guid id)
     {
-        var extResult = await _referringFacilityRepository.GetAsync(id);
+        var referringFacility = await _referringFacilityRepository.GetAsync(id);
 
-        return Result.Ok(extResult);
+        return Result.Ok(referringFacility);
     }
     public async Task<IQueryable<ReferringFacilityEntity>> GetQueryableAsync()
     {

@@ -15,12 +15,9 @@ namespace gardenor.lims.adminpanel.State
     {
         Task<Result<StateEntity>> GetAsync(Guid id);
         Task<Result<List<StateEntity>>> GetAllByCountryIdAsync(Guid id);
-        /// <summary>
-        /// The parameter is named cityName, but this manager filters states.
-        /// </summary>
-        Task<Result<IQueryable<StateEntity>>> GetQueryableByCountryIdAsync(Guid countryId, string cityName = null);
+        Task<Result<IQueryable<StateEntity>>> GetQueryableByCountryIdAsync(Guid countryId, string stateName = null);
         Task<Result<StateEntity>> CreateAsync(StateEntity entity);
-        Task<Result<StateEntity>> UpdateAsync(StateEntity entity, string cityName = null);
+        Task<Result<StateEntity>> UpdateAsync(StateEntity entity, string stateName = null);
         /// <summary>
         /// The id is passed together with the new name and a bare Result comes back.
         /// </summary>

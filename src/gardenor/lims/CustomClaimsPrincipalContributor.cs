@@ -25,10 +25,10 @@ public class CustomClaimsPrincipalContributor : IAbpClaimsPrincipalContributor, 
 
 
         //add Tenant Name To Payload Mul-Tanant
-        string hasTenantName = identity?.Claims.FirstOrDefault(x => x.Type == "TenantName")?.Value;
+        string existingTenantName = identity?.Claims.FirstOrDefault(x => x.Type == "TenantName")?.Value;
         // Adds the tenant name only for a signed-in user of a tenant, and never twice when the
         // claim is already there.
-        if (userId != null && identity != null && identity.FindTenantId() != null && hasTenantName == null)
+        if (userId != null && identity != null && identity.FindTenantId() != null && existingTenantName == null)
         {
 
             var tenantStore = context.ServiceProvider.GetRequiredService<ITenantStore>();
