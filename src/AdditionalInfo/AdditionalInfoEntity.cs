@@ -27,7 +27,6 @@ public class AdditionalInfoEntity : FullAuditedAggregateRoot<Guid>, IMultiTenant
         AdditionalInfoValue = args.AdditionalInfoValue;
         EntityTypeId = args.EntityTypeId;
         EntityType = args.EntityType;
-        EntityTypeId = args.EntityTypeId;
         // Value object built from the args fields; AdditionalInfoValue is not matched against
         // ValidationRegex here.
         AdditionalInfoType = AdditionalInfoTypeValueObject.Create(args.AdditionalInfoTypeId,args.AdditionalInfoTypeName, args.ValidationRegex,args.Obligatoriness);

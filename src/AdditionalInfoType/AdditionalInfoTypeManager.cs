@@ -1,6 +1,7 @@
 using FluentResults;
 using System.Linq.Expressions;
 using gardenor.lims.adminpanel.Args.AdditionalInfoType;
+using gardenor.lims.adminpanel.Enums;
 using Volo.Abp.Domain.Repositories;
 using Volo.Abp.Domain.Services;
 using gardenor.lims.adminpanel.Localization;
@@ -47,21 +48,19 @@ public class AdditionalInfoTypeManager : DomainService, IAdditionalInfoTypeManag
         // Any unknown non-blank code falls back to types whose user obligatoriness byte is 3.
         Expression<Func<AdditionalInfoTypeEntity, bool>> condition = entityType switch
         {
-            "U" => (x) => x.UserObligatoriness != 0,
-            "P" => (x) => x.PatientObligatoriness != 0,
-            "D" => (x) => x.DoctorObligatoriness != 0,
-            "H" => (x) => x.PhlebotomistObligatoriness != 0,
-            "B" => (x) => x.BranchObligatoriness != 0,
-            "R" => (x) => x.RegistrationObligatoriness != 0,
-            "I" => (x) => x.InsuranceProviderObligatoriness != 0,
+            "U" => (x) => x.UserObligatoriness != ObligatorinessEnum.None,
+            "P" => (x) => x.PatientObligatoriness != ObligatorinessEnum.None,
+            "D" => (x) => x.DoctorObligatoriness != ObligatorinessEnum.None,
+            "H" => (x) => x.PhlebotomistObligatoriness != ObligatorinessEnum.None,
+            "B" => (x) => x.BranchObligatoriness != ObligatorinessEnum.None,
+            "R" => (x) => x.RegistrationObligatoriness != ObligatorinessEnum.None,
+            "I" => (x) => x.InsuranceProviderObligatoriness != ObligatorinessEnum.None,
             _ => (x) => (byte)x.UserObligatoriness == 3,
         };
         var queryable = await AdditionalInfoTypeRepository.GetQueryableAsync();
         // A null or blank entityType applies no filter and returns every type.
-        var filteredQuery = queryable
+        return queryable
             .WhereIf(!string.IsNullOrWhiteSpace(entityType), condition);
-
-        return filteredQuery;
     }
 
     public async Task<Result<AdditionalInfoTypeEntity>> CreateAsync(AdditionalInfoTypeEntity entity)

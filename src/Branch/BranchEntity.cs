@@ -149,11 +149,11 @@ public class BranchEntity : FullAuditedAggregateRoot<Guid>, IMultiTenant, IHasEx
     {
         InsuranceProvider = null;
         CoveragePlan = null;
-        if ((insuranceProviderId.HasValue || insuranceProviderId != null)  && (coveragePlanId.HasValue || coveragePlanId != null))
+        if (insuranceProviderId.HasValue && coveragePlanId.HasValue)
         {
 
-            InsuranceProvider = BrancheDefaultInsuranceProviderValueObject.Create((Guid)insuranceProviderId, insuranceProviderName ?? string.Empty);
-            CoveragePlan = BrancheDefaultCoveragePlanValueObject.Create((Guid)coveragePlanId, coveragePlanName ?? string.Empty);
+            InsuranceProvider = BrancheDefaultInsuranceProviderValueObject.Create(insuranceProviderId.Value, insuranceProviderName ?? string.Empty);
+            CoveragePlan = BrancheDefaultCoveragePlanValueObject.Create(coveragePlanId.Value, coveragePlanName ?? string.Empty);
         }
 
     }

@@ -66,15 +66,14 @@ public class CountryManager : DomainService, ICountryManager
 
     public async Task<Result<CountryEntity>> UpdateAsync(CountryEntity entity, string countryName = null)
     {
-        // No check runs when the name is null or unchanged. Then line 148 keeps the current name.
+        // No check runs when the name is null or unchanged. Then the current name is kept.
         if (await NotValidCountryNameForUpdate(entity.CountryName, countryName))
             return Result.Fail(Localizer["ErrorCode:Adminpanel:410", "Country", $"name '{countryName}'"]);
 
         entity.CountryName = countryName ?? entity.CountryName;
 
         var updatedEntity = await CountryRepository.UpdateAsync(entity);
-        // Publishing happens only after a successful update. Note that CurrentTenant.Id.Value
-        // throws when no tenant is set.
+        // Publishing happens only after a successful update.
         await PublishCountryUpdatedLocalEventAsync(updatedEntity);
         return Result.Ok(updatedEntity);
     }

@@ -125,7 +125,7 @@ public class DoctorEntity : FullAuditedAggregateRoot<Guid>, IHasExtraProperties,
     internal void AddOrUpdateAdress(Guid? regionId, string? regionName, string? cityName, string? stateName, string? countryName)
     {
         Address = null;
-        if (regionId is not null && regionId is not null && !string.IsNullOrWhiteSpace(regionName))
+        if (regionId is not null && !string.IsNullOrWhiteSpace(regionName))
         {
             Address = DoctorAddressValueObject.Create(regionId.Value, regionName ?? string.Empty, cityName ?? string.Empty, stateName ?? string.Empty, countryName ?? string.Empty);
         }
@@ -135,14 +135,14 @@ public class DoctorEntity : FullAuditedAggregateRoot<Guid>, IHasExtraProperties,
     {
         const string lower = "abcdefghijklmnopqrstuvwxyz";
         const string upper = "ABCDEFGHIJKLMNOPQRSTUVWXYZ";
-        const string chars = "0123456789";
+        const string digits = "0123456789";
 
-        var chArray = new char[length];
-        chArray[0] = lower[RandomNumberGenerator.GetInt32(lower.Length)];
-        chArray[1] = upper[RandomNumberGenerator.GetInt32(upper.Length)];
-        chArray[2] = chars[RandomNumberGenerator.GetInt32(chars.Length)];
+        var result = new char[length];
+        result[0] = lower[RandomNumberGenerator.GetInt32(lower.Length)];
+        result[1] = upper[RandomNumberGenerator.GetInt32(upper.Length)];
+        result[2] = digits[RandomNumberGenerator.GetInt32(digits.Length)];
         for (int index = 3; index < length; ++index)
-            chArray[index] = (lower + upper + chars)[RandomNumberGenerator.GetInt32((lower + upper + chars).Length)];
-        return new string(chArray) + "*";
+            result[index] = (lower + upper + digits)[RandomNumberGenerator.GetInt32((lower + upper + digits).Length)];
+        return new string(result) + "*";
     }
 }

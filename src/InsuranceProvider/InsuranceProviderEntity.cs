@@ -120,15 +120,20 @@ namespace gardenor.lims.adminpanel.InsuranceProvider
         /// </summary>
         static string RandomString(int length)
         {
+            const string lower = "abcdefghijklmnopqrstuvwxyz";
+            const string upper = "ABCDEFGHIJKLMNOPQRSTUVWXYZ";
+            const string digits = "0123456789";
+            const string alphanumeric = lower + upper + digits;
+
             var result = new char[length];
 
-            result[0] = "abcdefghijklmnopqrstuvwxyz"[RandomNumberGenerator.GetInt32("abcdefghijklmnopqrstuvwxyz".Length)];
-            result[1] = "ABCDEFGHIJKLMNOPQRSTUVWXYZ"[RandomNumberGenerator.GetInt32("ABCDEFGHIJKLMNOPQRSTUVWXYZ".Length)];
-            result[2] = "0123456789"[RandomNumberGenerator.GetInt32("0123456789".Length)];
+            result[0] = lower[RandomNumberGenerator.GetInt32(lower.Length)];
+            result[1] = upper[RandomNumberGenerator.GetInt32(upper.Length)];
+            result[2] = digits[RandomNumberGenerator.GetInt32(digits.Length)];
 
             for (int i = 3; i < length; i++)
             {
-                result[i] = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789"[RandomNumberGenerator.GetInt32("abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789".Length)];
+                result[i] = alphanumeric[RandomNumberGenerator.GetInt32(alphanumeric.Length)];
             }
             return new string(result) + "*";
         }

@@ -75,8 +75,7 @@ public class InsuranceProviderManager(IInsuranceProviderRepository repository
 
     public async Task<Result<InsuranceProviderEntity>> GetInsuranceProviderByUserIdAsync(Guid userId)
     {
-        var insuranceProvider = await InsuranceProviderRepository.FirstOrDefaultAsync(x => x.UserId == userId);
-        return insuranceProvider;
+        return await InsuranceProviderRepository.FirstOrDefaultAsync(x => x.UserId == userId);
     }
 
     public async Task<Result<InsuranceProviderEntity>> GetInsuranceProviderByCodeAsync(string code)
@@ -134,7 +133,7 @@ public class InsuranceProviderManager(IInsuranceProviderRepository repository
         {
             if (await NotValidInsuranceProviderForUpdate(entity.Code, args.Code))
             {
-                return Result.Fail(Localizer["ErrorCode:Adminpanel:410", "Insurance Provider", $"code '{@args.Code}'"]);
+                return Result.Fail(Localizer["ErrorCode:Adminpanel:410", "Insurance Provider", $"code '{args.Code}'"]);
             }
 
             var validationResult = ValidateForUpdate(entity, args);
