@@ -19,7 +19,7 @@ public sealed class BranchAdditionalInfoValueObject : AdditionalInfoValueObject
 
     public static BranchAdditionalInfoValueObject Create(Guid branchId, string branchCode, Guid additionalInfoTypeId, string additionalInfoTypeName, string additionalInfoValue, string validationRegex, ObligatorinessEnum obligatoriness)
     {
-        var result = new BranchAdditionalInfoValueObject()
+        return new BranchAdditionalInfoValueObject()
         {
             BranchId = branchId,
             BranchCode = branchCode,
@@ -29,7 +29,6 @@ public sealed class BranchAdditionalInfoValueObject : AdditionalInfoValueObject
             ValidationRegex = validationRegex,
             Obligatoriness = obligatoriness,
         };
-        return result;
     }
 
     protected override IEnumerable<object> GetAtomicValues()

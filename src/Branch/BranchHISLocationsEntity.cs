@@ -24,13 +24,12 @@ public class BranchHISLocationsEntity : Entity<long>, IHasCreationTime, IMayHave
     }
     public static BranchHISLocationsEntity Create(Guid branchId, string name, PriorityEnum priority)
     {
-        var result = new BranchHISLocationsEntity()
+        return new BranchHISLocationsEntity()
         {
             BranchId = branchId,
             HISLocationName = name,
             Priority = priority
         };
-        return result;
     }
 
 }

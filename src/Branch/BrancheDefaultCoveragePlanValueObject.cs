@@ -22,12 +22,11 @@ public class BrancheDefaultCoveragePlanValueObject : ValueObject
     }
     public static BrancheDefaultCoveragePlanValueObject Create(Guid coveragePlanId, string coveragePlanName)
     {
-        var result = new BrancheDefaultCoveragePlanValueObject()
+        return new BrancheDefaultCoveragePlanValueObject()
         {
             CoveragePlanId = coveragePlanId,
             CovreagePlanName = coveragePlanName,
         };
-        return result;
     }
     protected override IEnumerable<object> GetAtomicValues()
     {

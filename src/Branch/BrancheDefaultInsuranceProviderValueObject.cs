@@ -21,12 +21,11 @@ public class BrancheDefaultInsuranceProviderValueObject : ValueObject
     }
     public static BrancheDefaultInsuranceProviderValueObject Create(Guid insuranceProviderId, string insuranceProviderName)
     {
-        var result = new BrancheDefaultInsuranceProviderValueObject()
+        return new BrancheDefaultInsuranceProviderValueObject()
         {
             InsuranceProviderId = insuranceProviderId,
             InsuranceProviderName = insuranceProviderName,
         };
-        return result;
     }
     protected override IEnumerable<object> GetAtomicValues()
     {

@@ -17,12 +17,11 @@ public sealed class CityCountryValueObject : ValueObject
 
     public static CityCountryValueObject Create(Guid countryId, string countryName)
     {
-        var result = new CityCountryValueObject()
+        return new CityCountryValueObject()
         {
             CountryId = countryId,
             CountryName = countryName
         };
-        return result;
     }
 
 

@@ -31,13 +31,11 @@ public class CityEntity : FullAuditedEntity<Guid>, IMultiTenant, IHasEntityVersi
     public static CityEntity Create(Guid id, string CityName, Guid stateId, string stateName, Guid countryId, string countryName)
     {
 
-        var result = new CityEntity(id)
+        return new CityEntity(id)
         {
             CityName = CityName,
             State = CityStateValueObject.Create(stateId, stateName),
             Country = CityCountryValueObject.Create(countryId, countryName),
         };
-
-        return result;
     }
 }

@@ -17,12 +17,11 @@ public sealed class CityStateValueObject : ValueObject
 
     public static CityStateValueObject Create(Guid stateId, string stateName)
     {
-        var result = new CityStateValueObject()
+        return new CityStateValueObject()
         {
             StateId = stateId,
             StateName = stateName,
         };
-        return result;
     }
 
     protected override IEnumerable<object> GetAtomicValues()

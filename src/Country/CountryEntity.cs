@@ -22,10 +22,9 @@ public class CountryEntity : FullAuditedEntity<Guid>, IMultiTenant, IHasEntityVe
     /// </summary>
     public static CountryEntity Create(Guid id, string countryName)
     {
-        var result = new CountryEntity(id)
+        return new CountryEntity(id)
         {
             CountryName = countryName,
         };
-        return result;
     }
 }

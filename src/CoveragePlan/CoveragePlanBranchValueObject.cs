@@ -25,7 +25,7 @@ namespace gardenor.lims.adminpanel.CoveragePlan
 
         public static CoveragePlanBranchValueObject Create(CreateCoveragePlanBranchValueObjectArgs args)
         {
-            var element = new CoveragePlanBranchValueObject()
+            return new CoveragePlanBranchValueObject()
             {
                 CoveragePlanId = args.CoveragePlanId,
                 CoveragePlanCode = args.CoveragePlanCode,
@@ -34,7 +34,6 @@ namespace gardenor.lims.adminpanel.CoveragePlan
                 BranchName = args.BranchName,
                 BranchActive = args.BranchActive
             };
-            return element;
         }
 
         /// <summary>

@@ -20,13 +20,12 @@ namespace gardenor.lims.adminpanel.CoveragePlan
         /// </summary>
         public static CoveragePlanCurrencyValueObject Create(Guid currencytId, string currencyCode, string currencyName)
         {
-            var element = new CoveragePlanCurrencyValueObject()
+            return new CoveragePlanCurrencyValueObject()
             {
                 CurrencyId = currencytId,
                 CurrencyCode = currencyCode,
                 CurrencyName = currencyName,
             };
-            return element;
         }
 
         protected override IEnumerable<object> GetAtomicValues()

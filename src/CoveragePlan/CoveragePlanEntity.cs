@@ -56,7 +56,7 @@ public class CoveragePlanEntity : FullAuditedAggregateRoot<Guid>, IMultiTenant, 
     /// </summary>
     public static CoveragePlanEntity Create(CreateCoveragePlanArgs args)
     {
-        var element = new CoveragePlanEntity(args.Id)
+        return new CoveragePlanEntity(args.Id)
         {
             Code = args.Code,
             Name = args.Name,
@@ -79,7 +79,6 @@ public class CoveragePlanEntity : FullAuditedAggregateRoot<Guid>, IMultiTenant, 
                                     .Create(args.LinkedRequirementsForm.LinkedRequirementsFormId,
                                     args.LinkedRequirementsForm.LinkedRequirementsFormName)
         };
-        return element;
     }
 
     public void SetIsDefault(bool isDefault)

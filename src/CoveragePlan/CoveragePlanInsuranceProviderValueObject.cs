@@ -19,13 +19,12 @@ namespace gardenor.lims.adminpanel.CoveragePlan
         /// </summary>
         public static CoveragePlanInsuranceProviderValueObject Create(Guid insuranceProviderId, string insuranceProviderCode, string insuranceProviderName)
         {
-            var element = new CoveragePlanInsuranceProviderValueObject()
+            return new CoveragePlanInsuranceProviderValueObject()
             {
                 InsuranceProviderId = insuranceProviderId,
                 InsuranceProviderCode = insuranceProviderCode,
                 InsuranceProviderName = insuranceProviderName,
             };
-            return element;
         }
 
         protected override IEnumerable<object> GetAtomicValues()

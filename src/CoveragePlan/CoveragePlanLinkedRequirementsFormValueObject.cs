@@ -19,13 +19,11 @@ namespace gardenor.lims.adminpanel.CoveragePlan
         /// </summary>
         public static CoveragePlanLinkedRequirementsFormValueObject Create(Guid linkedRequirementsFormtId, string linkedRequirementsFormName)
         {
-            var element = new CoveragePlanLinkedRequirementsFormValueObject()
+            return new CoveragePlanLinkedRequirementsFormValueObject()
             {
                 LinkedRequirementsFormId = linkedRequirementsFormtId,
                 LinkedRequirementsFormName = linkedRequirementsFormName,
             };
-
-            return element;
         }
 
         protected override IEnumerable<object> GetAtomicValues()

@@ -33,7 +33,7 @@ namespace gardenor.lims.adminpanel.CoveragePlan
         /// </summary>
         public static CoveragePlanLogValueObject Create(CreateCoveragePlanLogArgs args)
         {
-            var element = new CoveragePlanLogValueObject()
+            return new CoveragePlanLogValueObject()
             {
                 CoveragePlanId = args.CoveragePlanId,
                 CoveragePlanCode = args.CoveragePlanCode,
@@ -52,7 +52,6 @@ namespace gardenor.lims.adminpanel.CoveragePlan
                 CreationTime = args.CreationTime,
                 ActionDescription = args.ActionDescription
             };
-            return element;
         }
 
         /// <summary>

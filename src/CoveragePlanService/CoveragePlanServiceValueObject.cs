@@ -29,7 +29,7 @@ namespace gardenor.lims.adminpanel.CoveragePlanService
 
         public static CoveragePlanServiceValueObject Create(CreateUpdateCoveragePlanServiceValueObjectArgs args)
         {
-            var element = new CoveragePlanServiceValueObject()
+            return new CoveragePlanServiceValueObject()
             {
                 Id = args.ServiceId,
                 Code = args.ServiceCode,
@@ -40,7 +40,6 @@ namespace gardenor.lims.adminpanel.CoveragePlanService
                 IsProfile = args.IsProfile,
                 IsActive = args.IsActive,
             };
-            return element;
         }
 
         /// <summary>

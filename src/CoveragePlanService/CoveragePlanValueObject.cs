@@ -22,15 +22,13 @@ namespace gardenor.lims.adminpanel.CoveragePlanService
 
         public static CoveragePlanValueObject Create(CreateUpdateCoveragePlanValueObjectArgs args)
         {
-            var element = new CoveragePlanValueObject()
+            return new CoveragePlanValueObject()
             {
                 Id = args.Id,
                 Code = args.Code,
                 Name = args.Name,
                 LockSynchronization = args.LockSynchronization,
             };
-
-            return element;
         }
 
         /// <summary>

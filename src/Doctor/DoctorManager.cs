@@ -47,11 +47,7 @@ public class DoctorManager(
             return Result.Fail(Localizer["ErrorCode:Adminpanel:410", "Doctor", $"Code: {entity.Code}"]);
         }
 
-        var doctor = await DoctorRepository.InsertAsync(entity);
-
-        entity = doctor;
-
-        return Result.Ok(entity);
+        return Result.Ok(await DoctorRepository.InsertAsync(entity));
     }
 
 
@@ -83,8 +79,7 @@ public class DoctorManager(
 
     public async Task<Result<DoctorEntity>> GetDoctorByUserIdAsync(Guid userId)
     {
-        var result = await DoctorRepository.FirstOrDefaultAsync(x => x.UserId == userId);
-        return result;
+        return await DoctorRepository.FirstOrDefaultAsync(x => x.UserId == userId);
     }
 
     public async Task<Result<DoctorEntity>> GetDoctorByCodeAsync(string code)

@@ -30,13 +30,12 @@ namespace gardenor.lims.adminpanel.Doctor
         /// </summary>
         public static DoctorSpecialtyValueObject Create(Guid doctorId, Guid specialtyId, string specialty)
         {
-            var valueObject = new DoctorSpecialtyValueObject()
+            return new DoctorSpecialtyValueObject()
             {
                 DoctorId = doctorId,
                 SpecialtyId = specialtyId,
                 Specialty = specialty
             };
-            return valueObject;
         }
 
         /// <summary>

@@ -59,7 +59,7 @@ namespace gardenor.lims.adminpanel.GlabUser
 
         public async Task<Result<GlabUserEntity>> GetGlabUserByCodeAsync(string code, CancellationToken cancellationToken = default)
         {
-            var customEntity = await GlabUserRepository
+            var glabUser = await GlabUserRepository
                 .FirstOrDefaultAsync(
                     x => string.Equals(
                         x.Code.ToLower().Trim(),
@@ -68,9 +68,9 @@ namespace gardenor.lims.adminpanel.GlabUser
                     cancellationToken: cancellationToken
                 );
 
-            if (customEntity == null) return Result.Fail("Glab User code does not exist");
+            if (glabUser == null) return Result.Fail("Glab User code does not exist");
 
-            return Result.Ok(customEntity);
+            return Result.Ok(glabUser);
         }
         public async Task<IQueryable<GlabUserEntity>> GetQueryableAsync()
         {
@@ -126,11 +126,9 @@ namespace gardenor.lims.adminpanel.GlabUser
 
         public async Task<Result<GlabUserEntity>> GetGlabUserByUserIdAsync(Guid userId)
         {
-            var glabUser = await GlabUserRepository
+            return await GlabUserRepository
                 .FirstOrDefaultAsync(
                     x => x.UserId == userId);
-
-            return glabUser;
         }
         public async Task<Result<GlabUserEntity>> UpdateLastLoginDateAsync(GlabUserEntity entity, DateTime lastLoginDate)
         {
@@ -262,7 +260,7 @@ namespace gardenor.lims.adminpanel.GlabUser
 
         public async Task<Result<GlabUserEntity>> GetGlabUserByUserNameAsync(string username, CancellationToken cancellationToken = default)
         {
-            var customEntity = await GlabUserRepository
+            var glabUser = await GlabUserRepository
                 .FirstOrDefaultAsync(
                     x => string.Equals(
                         x.UserName.ToLower().Trim(),
@@ -271,9 +269,9 @@ namespace gardenor.lims.adminpanel.GlabUser
                     cancellationToken: cancellationToken
                 );
 
-            if (customEntity == null) return Result.Fail("Glab User username does not exist");
+            if (glabUser == null) return Result.Fail("Glab User username does not exist");
 
-            return Result.Ok(customEntity);
+            return Result.Ok(glabUser);
         }
         private async Task<bool> CheckIfEmailIsNotUnique(Guid id, string email)
         {

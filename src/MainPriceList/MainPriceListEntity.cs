@@ -49,7 +49,7 @@ namespace gardenor.lims.adminpanel.MainPriceList
         /// </summary>
         public static MainPriceListEntity Create(CreateMainPriceListArgs args)
         {
-            var entity = new MainPriceListEntity(args.Id)
+            return new MainPriceListEntity(args.Id)
             {
                 Code = args.Code,
                 Name = args.Name,
@@ -57,8 +57,6 @@ namespace gardenor.lims.adminpanel.MainPriceList
                 ActiveStatus = args.ActiveStatus,
                 CreationTime = DateTime.Now
             };
-
-            return entity;
         }
 
         /// <summary>

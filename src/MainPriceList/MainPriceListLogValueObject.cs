@@ -41,7 +41,7 @@ namespace gardenor.lims.adminpanel.MainPriceList
         /// </summary>
         public static MainPriceListLogValueObject Create(CreateMainPriceListLogArgs args)
         {
-            var valueObject = new MainPriceListLogValueObject
+            return new MainPriceListLogValueObject
             {
                 MainPriceListId = args.MainPriceListId,
                 MainPriceListCode = args.MainPriceListCode,
@@ -61,7 +61,6 @@ namespace gardenor.lims.adminpanel.MainPriceList
                 ActionDescription=args.ActionDescription,
                 LogType = args.LogType
             };
-            return valueObject;
         }
 
         /// <summary>

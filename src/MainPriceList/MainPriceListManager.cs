@@ -41,8 +41,7 @@ namespace gardenor.lims.adminpanel.MainPriceList
 
         public async Task<Result<MainPriceListEntity>> GetAsync(Guid id)
         {
-            var result = Result.Ok(await MainPriceListRepository.GetAsync(id));
-            return result;
+            return Result.Ok(await MainPriceListRepository.GetAsync(id));
         }
 
         public async Task<Result<IQueryable<MainPriceListEntity>>> CreateFilteredQuery(

@@ -33,13 +33,12 @@ public class MainPriceListServiceEntity : FullAuditedAggregateRoot<Guid>, IMulti
     /// </summary>
     public static MainPriceListServiceEntity Create(CreateMainPriceListServiceArgs args)
     {
-        var entity = new MainPriceListServiceEntity(args.Id)
+        return new MainPriceListServiceEntity(args.Id)
         {
             ServicePrice = args.ServicePrice,
             MainPriceList = MainPriceListValueObject.Create(args.MainPriceList),
             Service = MainPriceListServiceValueObject.Create(args.Service),
         };
-        return entity;
     }
     #endregion
 

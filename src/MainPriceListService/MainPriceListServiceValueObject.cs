@@ -18,7 +18,7 @@ namespace gardenor.lims.adminpanel.MainPriceListService
         /// </summary>
         public static MainPriceListServiceValueObject Create(CreateServiceValueObjectArgs args)
         {
-            var entity = new MainPriceListServiceValueObject
+            return new MainPriceListServiceValueObject
             {
                 Id = args.Id,
                 HISCode = args.HISCode,
@@ -34,8 +34,6 @@ namespace gardenor.lims.adminpanel.MainPriceListService
                 IsActive = args.IsActive
 
             };
-
-            return entity;
         }
 
         protected override IEnumerable<object> GetAtomicValues()

@@ -14,7 +14,7 @@ namespace gardenor.lims.adminpanel.MainPriceListService
 
         public static MainPriceListValueObject Create(CreateMainPriceListValueObjectArgs args)
         {
-            var entity = new MainPriceListValueObject
+            return new MainPriceListValueObject
             {
                 Id = args.Id,
                 Code = args.Code,
@@ -22,8 +22,6 @@ namespace gardenor.lims.adminpanel.MainPriceListService
                 ActiveStatus = args.ActiveStatus
 
             };
-
-            return entity;
         }
 
 

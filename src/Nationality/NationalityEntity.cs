@@ -34,10 +34,9 @@ public class NationalityEntity : FullAuditedAggregateRoot<Guid>,
     /// </summary>
     public static NationalityEntity Create(Guid id,string name)
     {
-        NationalityEntity entity = new(id)
+        return new NationalityEntity(id)
         {
             Name = name,
         };
-        return entity;
     }
 }

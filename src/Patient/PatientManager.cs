@@ -73,16 +73,12 @@ namespace gardenor.lims.adminpanel.Patient
 
         public async Task<IQueryable<PatientEntity>> GetQueryableAsync()
         {
-            var entities = await PatientRepository.GetQueryableAsync();
-
-            return entities;
+            return await PatientRepository.GetQueryableAsync();
         }
 
         public async Task<Result<PatientEntity>> GetPatientByUserIdAsync(Guid userId)
         {
-            PatientEntity entity = await PatientRepository.FirstOrDefaultAsync(x => x.UserId == userId);
-
-            return entity;
+            return await PatientRepository.FirstOrDefaultAsync(x => x.UserId == userId);
         }
 
         public async Task<Result<PatientEntity>> GetPatientByCodeAsync(string code)

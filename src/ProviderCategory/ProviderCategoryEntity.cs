@@ -17,10 +17,9 @@ public class ProviderCategoryEntity : FullAuditedAggregateRoot<Guid>, IHasExtraP
 
     public static ProviderCategoryEntity Create(Guid id, string name)
     {
-        var entity = new ProviderCategoryEntity(id)
+        return new ProviderCategoryEntity(id)
         {
             Name = name,
         };
-        return entity;
     }
 }

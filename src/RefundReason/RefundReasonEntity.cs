@@ -16,11 +16,10 @@ public class RefundReasonEntity : FullAuditedAggregateRoot<Guid>, IMultiTenant
 
     public static RefundReasonEntity Create(Guid id, string text)
     {
-        var entity = new RefundReasonEntity(id)
+        return new RefundReasonEntity(id)
         {
             Text = text,
         };
-        return entity;
     }
     /// <summary>
     /// Changes the entity passed in and returns that same instance, not a copy.

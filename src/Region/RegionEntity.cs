@@ -40,7 +40,7 @@ public class RegionEntity : FullAuditedEntity<Guid>, IMultiTenant, IHasEntityVer
   {
     // Id is passed to the base constructor and also set in the initializer. Each location part is
     // built from its id and name pair.
-    var entity = new RegionEntity(id)
+    return new RegionEntity(id)
     {
       Id = id,
       RegionName = regionName,
@@ -48,7 +48,5 @@ public class RegionEntity : FullAuditedEntity<Guid>, IMultiTenant, IHasEntityVer
       State = RegionStateValueObject.Create(stateId, stateName),
       Country = RegionCountryValueObject.Create(countryId, countryName),
     };
-
-    return entity;
   }
 }

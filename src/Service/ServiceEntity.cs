@@ -72,20 +72,18 @@ public class ServiceEntity : FullAuditedAggregateRoot<Guid>, IMultiTenant, IHasE
             IsActive = args.IsActive,
         };
 
-        var entity = service;
-
         // A null or empty question list leaves the service with no questions.
         if (args.Questions != null && args.Questions.Count > 0)
         {
-            entity.AddQuestions([.. args.Questions.Select(x =>
-            ServiceQuestionsValueObject.Create(entity.Id, x.QuestionId, x.QuestionName))]);
+            service.AddQuestions([.. args.Questions.Select(x =>
+            ServiceQuestionsValueObject.Create(service.Id, x.QuestionId, x.QuestionName))]);
         }
 
         // Child services are kept only for profiles; a non-profile, or a profile with no children,
         // ends with an empty list.
         if (args?.IsProfile == true && args.ChildServices?.Count > 0)
             service.AddChildServices([.. args.ChildServices.Select(x => ServiceChildServiceValueObject.Create(
-                    entity.Id
+                    service.Id
                     , x.ServiceId
                     , x.ServiceName
                 )
@@ -93,7 +91,7 @@ public class ServiceEntity : FullAuditedAggregateRoot<Guid>, IMultiTenant, IHasE
         else
             service.RemoveChildServices();
 
-        return entity;
+        return service;
     }
     #endregion
 

@@ -25,10 +25,9 @@ public class SpecialtyEntity : FullAuditedAggregateRoot<Guid>, IMultiTenant, IHa
     /// </summary>
     static public SpecialtyEntity Create(Guid id, string? name)
     {
-        var entity = new SpecialtyEntity(id)
+        return new SpecialtyEntity(id)
         {
             Name = name,
         };
-        return entity;
     }
 }

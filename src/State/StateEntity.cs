@@ -35,11 +35,10 @@ public class StateEntity : FullAuditedEntity<Guid>, IMultiTenant, IHasEntityVers
     /// </summary>
     static public StateEntity Create(Guid id, string? StateName, Guid countryId, string? countryName)
     {
-        var entity = new StateEntity(id)
+        return new StateEntity(id)
         {
             StateName = StateName,
             Country = StateCountryValueObject.Create(countryId, countryName)
         };
-        return entity;
     }
 }

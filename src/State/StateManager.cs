@@ -48,7 +48,7 @@ public class StateManager : DomainService, IStateManager
     {
         // Query stays deferred so the caller can page or sort before it runs.
         var queryable = (await StateRepository.GetQueryableAsync()).Where(x => x.Country.CountryId == countryId);
-        var filteredQuery = queryable.WhereIf(stateName != null, r => r.StateName.Trim().ToLower().Contains(stateName.Trim().ToLower())); ;
+        var filteredQuery = queryable.WhereIf(stateName != null, r => r.StateName.Trim().ToLower().Contains(stateName.Trim().ToLower()));
 
         return Result.Ok(filteredQuery);
     }

@@ -25,10 +25,9 @@ public class TagEntity : FullAuditedAggregateRoot<Guid>, IMultiTenant, IHasEntit
     /// </summary>
     static public TagEntity Create(Guid id, string name)
     {
-        var entity = new TagEntity(id)
+        return new TagEntity(id)
         {
             Name = name,
         };
-        return entity;
     }
 }

@@ -39,7 +39,7 @@ public class TagManager : DomainService, ITagManager
     {
         var queryable = await TagRepository.GetQueryableAsync();
         // Trimmed, case-insensitive substring match on the name.
-        var filteredQuery = queryable.WhereIf(name != null, r => r.Name.Trim().ToLower().Contains(name.Trim().ToLower())); ;
+        var filteredQuery = queryable.WhereIf(name != null, r => r.Name.Trim().ToLower().Contains(name.Trim().ToLower()));
 
         return Result.Ok(filteredQuery);
     }

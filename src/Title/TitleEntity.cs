@@ -28,11 +28,10 @@ public class TitleEntity : FullAuditedAggregateRoot<Guid>, IMultiTenant, IHasEnt
     /// </summary>
     static public TitleEntity Create(Guid id, string? name, string? code)
     {
-        var entity = new TitleEntity(id)
+        return new TitleEntity(id)
         {
             Name = name,
             Code = code
         };
-        return entity;
     }
 }

@@ -61,7 +61,7 @@ public class TitleManager : DomainService, ITitleManager
     {
         var queryable = await TitleRepository.GetQueryableAsync();
         // Match is a trimmed, case-insensitive substring, so "lab" finds "Senior LAB Tech".
-        var filteredQuery = queryable.WhereIf(name != null, r => r.Name.Trim().ToLower().Contains(name.Trim().ToLower())); ;
+        var filteredQuery = queryable.WhereIf(name != null, r => r.Name.Trim().ToLower().Contains(name.Trim().ToLower()));
 
         return Result.Ok(filteredQuery);
     }

@@ -26,12 +26,11 @@ public class BranchTestingUnitEntity : Entity<long>,IHasCreationTime, IMayHaveCr
 
     public static BranchTestingUnitEntity Create(Guid branchId, string name)
     {
-        var testingUnit = new BranchTestingUnitEntity
+        return new BranchTestingUnitEntity
         {
             BranchId = branchId,
             Name = name
         } ;
-        return testingUnit;
     }
     /// <summary>
     /// Replaces the whole user list rather than merging; passing an empty collection removes every

@@ -23,7 +23,6 @@ public class RoleManager : DomainService, IRoleManager, ITransientDependency
     {
         // The match is evaluated against the queryable, so with duplicate role names the first row
         // returned wins.
-        var role = (await RoleRepository.GetQueryableAsync()).FirstOrDefault(r => r.Name == roleName && r.TenantId == tenantId);
-        return role;
+        return (await RoleRepository.GetQueryableAsync()).FirstOrDefault(r => r.Name == roleName && r.TenantId == tenantId);
     }
 }
